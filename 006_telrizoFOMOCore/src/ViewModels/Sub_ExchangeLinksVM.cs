@@ -1,0 +1,54 @@
+using MvvmCross.Navigation;
+using MvvmCross.ViewModels;
+using telrizo.FOMO.Core.DB;
+using MvvmCross.Commands;
+using Central_API.DTO;
+using Central_API.Services;
+using telrizo.FOMO.Core.UIModels;
+using telrizo.FOMO.Core.Services;
+using System;
+using telrizo.FOMO.Core.DTO;
+using telrizo.FOMO.DTO;
+using System.Threading.Tasks;
+
+namespace telrizo.FOMO.Core.ViewModels
+{
+    /// <summary>
+    /// Exchange links panel hosted inside CoinReportHomeVM. It drives the parent's loading flags.
+    /// </summary>
+    public class Sub_ExchangeLinksVM : _BaseSubViewVM<CoinReportHomeVM>
+    {
+        public new CoinReportHomeVM ParentVM
+        {
+            get
+            {
+                return base.ParentVM as CoinReportHomeVM;
+            }
+        }
+
+        public ExchangeLinkDTO[] Collection = new ExchangeLinkDTO[0];
+
+        public System.Action Loaded;
+        public override void Prepare(CoinReportHomeVM parameter)
+        {
+            base.Prepare(parameter);
+            this.LoadDatas();
+        }
+
+        public async void LoadDatas()
+        {
+            // The full loading state is shown only when nothing is listed yet. On a refresh only
+            // the mini indicator shows.
+            this.ParentVM.IsLoading = this.ParentVM.IsLoadingMini = this.Collection?.Length == 0;
+
+            var d = await Task.Run(() => BackEndServices.GetExchangeLinks());
+
+            this.Collection = d;
+
+            // Loaded is called without a null check, so the view must attach it before the fetch
+            // finishes.
+            this.Loaded();
+            this.ParentVM.IsLoading = this.ParentVM.IsLoadingMini = false;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace telrizo.DTO
+{
+    /// <summary>
+    /// Side of an order or trade.
+    /// </summary>
+    public enum OrderType
+    {
+        Buy,
+        Sell
+    }
+}
