@@ -81,7 +81,7 @@ namespace TELTATIX
                 var marketData = new Data();
                 marketData.SetMarket(item.Market, item.Base, item.Exchange, item.ListTime);
                 marketData.SetTime(item.DataTime, item.ReportTime);
-                foreach (var frame in item.Frames)
+                foreach (var frame in item.Frames ?? new List<FrameReport>())
                 {
                     foreach (var indicator in frame.Indicators)
                     {
@@ -113,7 +113,7 @@ namespace TELTATIX
                 var marketData = new Data();
                 marketData.SetMarket(item.Market, item.Base, item.Exchange, item.ListTime);
                 marketData.SetTime(item.DataTime, item.ReportTime);
-                foreach (var frame in item.Frames)
+                foreach (var frame in item.Frames ?? new List<FrameReport>())
                 {
                     foreach (var indicator in frame.Indicators)
                     {
@@ -160,7 +160,7 @@ namespace TELTATIX
                 var marketData = new Data();
                 marketData.SetMarket(item.Market, item.Base, item.Exchange, item.ListTime);
                 marketData.SetTime(item.DataTime, item.ReportTime);
-                foreach (var frame in item.Frames)
+                foreach (var frame in item.Frames ?? new List<FrameReport>())
                 {
                     foreach (var indicator in frame.Indicators)
                     {
@@ -193,7 +193,7 @@ namespace TELTATIX
                 var marketData = new Data();
                 marketData.SetMarket(item.Market, item.Base, item.Exchange, item.ListTime);
                 marketData.SetTime(item.DataTime, item.ReportTime);
-                foreach (var frame in item.Frames)
+                foreach (var frame in item.Frames ?? new List<FrameReport>())
                 {
                     foreach (var indicator in frame.Indicators)
                     {

@@ -163,6 +163,10 @@ namespace Central_API.DTO
         InvalidCredentialType,
         InvalidCredential,
         RequestFailed,
+
+        CreateUserFailed,
+        EmailAlreadyExist,
+        AddSubscription_Fail,
     }
 
     public enum APIResults
