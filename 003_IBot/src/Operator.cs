@@ -1,7 +1,6 @@
 using TELTATIX;
 using telrizo;
 using telrizo.DTO;
-using telrizo.Storing;
 using telrizo.Utilities;
 using IBot.Data;
 using Shark;
@@ -21,6 +20,10 @@ namespace IBot
     {
         // properties
         public static TimeSpan PullInterval { get; set; } = new TimeSpan(0, 0, 10);
+        /// <summary>
+        /// Base address of the market feed; each pull reads {address}{type}.txt, then .json.
+        /// </summary>
+        public static string MarketFeedAddress { get; set; } = "http://data.market-feed.example/";
         public static Monitorable[] MonitoringIntervals { get; set; } = new Monitorable[]
         {
         };
@@ -131,10 +134,10 @@ namespace IBot
             {
                 DataType type = (DataType)state;
                 Dictionary<Market, TELTATIX.Data> current = _Data[type];
-                bool success = Http.Get("http://data.market-feed.example/" + type + ".txt", out string response);
+                bool success = Http.Get(MarketFeedAddress + type + ".txt", out string response);
                 // The JSON feed is requested only when the text feed fails. An empty response or
                 // two failures is treated as a feed with no markets.
-                bool successJson = !success && Http.Get("http://data.market-feed.example/" + type + ".json", out response);
+                bool successJson = !success && Http.Get(MarketFeedAddress + type + ".json", out response);
 
                 Dictionary<Market, TELTATIX.Data> dummy;
 
@@ -521,7 +524,7 @@ namespace IBot
 
         /// <summary>
         /// Splits a name such as "M5" or "H12" into a period and a count. It returns false with
-        /// (min, 0) when the name has no such part.
+        /// (M, 0) when the name has no such part.
         /// </summary>
         private static bool _TryExtract(string info, out Period period, out int interval)
         {
@@ -539,12 +542,12 @@ namespace IBot
                     {
                         switch (match.Groups[1].Value)
                         {
-                            case "M": _ExtractedInfos[info] = new object[] { Period.min, total }; break;
-                            case "H": _ExtractedInfos[info] = new object[] { Period.hour, total }; break;
-                            case "D": _ExtractedInfos[info] = new object[] { Period.day, total }; break;
-                            case "W": _ExtractedInfos[info] = new object[] { Period.week, total }; break;
-                            case "MN": _ExtractedInfos[info] = new object[] { Period.month, total }; break;
-                            case "Y": _ExtractedInfos[info] = new object[] { Period.year, total }; break;
+                            case "M": _ExtractedInfos[info] = new object[] { Period.M, total }; break;
+                            case "H": _ExtractedInfos[info] = new object[] { Period.H, total }; break;
+                            case "D": _ExtractedInfos[info] = new object[] { Period.D, total }; break;
+                            case "W": _ExtractedInfos[info] = new object[] { Period.W, total }; break;
+                            case "MN": _ExtractedInfos[info] = new object[] { Period.MN, total }; break;
+                            case "Y": _ExtractedInfos[info] = new object[] { Period.Y, total }; break;
                             default: break;
                         }
                     }
@@ -555,7 +558,7 @@ namespace IBot
 
             if (dummy == null)
             {
-                period = Period.min;
+                period = Period.M;
                 interval = 0;
                 return false;
             }

@@ -31,7 +31,7 @@ namespace IBot.DTO
             {
                 // Fixed32 length prefix lets several reports be written to one stream and read
                 // back in order.
-                Serializer.SerializeWithLengthPrefix(stream, this, PrefixStyle.Fixed32);
+                Serializer.SerializeWithLengthPrefix(stream, (T)this, PrefixStyle.Fixed32);
                 return true;
             }
             catch (Exception)

@@ -46,7 +46,7 @@ namespace IBot.DTO
                     var bx = Operator.Get(DataType.now, info.Key);
                     // The price counts only when the report and the data fall in the same session
                     // for that time frame; otherwise it is stale and 0 is stored.
-                    if (!Operator.TryGetSessionStart(bx.ReportTime.Value, i, out var bw1) ||
+                    if (bx == null || !Operator.TryGetSessionStart(bx.ReportTime.Value, i, out var bw1) ||
                         !Operator.TryGetSessionStart(bx.DataTime.Value, i, out var bw2) ||
                         bw1 != bw2)
                         return 0;

@@ -188,11 +188,11 @@ namespace telrizo.Entities
 			// of 2.
 			age -= start;
 
-			var buyMiddleSpeed = age <= 0 ? decimal.Zero : buyMiddle / age;
+			var buyMiddleSpeed = age <= 0 ? (fraction)decimal.Zero : buyMiddle / age;
 			// Solves early = v*t + a*t*t/2 for a with t = start; e.g. start 10, early 150, middle
 			// speed 2 gives 2*(150-20)/100 = 2.6. start must not be zero.
 			var buySpeedVar = 2 * (buyEarly - buyMiddleSpeed * start) / start / start;
-			var sellMiddleSpeed = age <= 0 ? decimal.Zero : sellMiddle / age;
+			var sellMiddleSpeed = age <= 0 ? (fraction)decimal.Zero : sellMiddle / age;
 			var sellSpeedVar = 2 * (sellEarly - sellMiddleSpeed * start) / start / start;
 
 			// Buy and sell figures are swapped when asked about the base currency, since buying
