@@ -7,17 +7,15 @@ using MsgPack;
 using IBot;
 using IBot.Data;
 using IBot.DTO;
-using IBot.Models;
 
-using telrizo.PelneVan;
+using PelneVan.Core;
 using PelneVan.DB;
 using telrizo.FOMO.DTO;
 using telrizo.FOMO.Core.DTO;
 using telrizo.FOMO.Core.DB;
 using telrizo.FOMO.Core.UIModels;
 using telrizo.FOMO.Core.ViewModels;
-
-using MvvmCross.Base;
+using States = telrizo.FOMO.Core.UIModels.States;
 
 using Newtonsoft.Json;
 
@@ -29,8 +27,6 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 
 using Xamarin.Essentials;
-
-using static Central_API.DTO.IAPDTO;
 
 namespace telrizo.FOMO.Core
 {
@@ -225,13 +221,13 @@ namespace telrizo.FOMO.Core
                     catch (Exception e) { CoreApp.DoToastNoti(e); }
 
                     // One notification per report. The title is the data type followed by the
-                    // number of markets, e.g. "_5m (3)".
-                    CoreApp.LocalNotify($"{(DataType)noti.DataType} ({repo.Length})", exchs, notiType: noti.DataType, LocalNotifyingPurpose.Indicators);
+                    // number of markets, e.g. "M5 (3)".
+                    CoreApp.LocalNotify($"{(DataType)noti.DataType} ({repo.Length})", exchs, id: noti.DataType, LocalNotifyingPurpose.ProcessingIndicator_Technical);
                 }
                 if (needNoti)
                 {
                     CoreApp.LocalNotify("...and other notifications", "open to see more...",
-                        notiType: 0, LocalNotifyingPurpose.Indicators);
+                        id: 0, LocalNotifyingPurpose.ProcessingIndicator_Technical);
                 }
             }
         }
@@ -589,9 +585,9 @@ namespace telrizo.FOMO.Core
                             continue;
                         }
                         var coinbaseExchCombinedUI = new UICoinReportDetailed(cn, bs, x,
-                                summary.GetPrice(x, bs, DataType._1m),
-                                summary.GetPrice(x, bs, DataType._5m),
-                                summary.GetPrice(x, bs, DataType._15m),
+                                summary.GetPrice(x, bs, DataType.M5),
+                                summary.GetPrice(x, bs, DataType.H1),
+                                summary.GetPrice(x, bs, DataType.D1),
                                 summary.GetHighestSatisfiedInterval(x, bs),
                                 summary.GetHighestSatisfiedIntervalPoint(x, bs),
                                 summary.Bases,
@@ -599,9 +595,9 @@ namespace telrizo.FOMO.Core
                         RS.Add(coinbaseExchCombinedUI);
                         foreach (var fi in filters)
                         {
-                            var v = summary.GetPoint(x, bs, fi, Monitorable._1mPt);
-                            var v1 = summary.GetPoint(x, bs, fi, Monitorable._5mInt);
-                            var v2 = summary.GetPoint(x, bs, fi, Monitorable._15mInt);
+                            var v = summary.GetPoint(x, bs, fi, Monitorable.M5);
+                            var v1 = summary.GetPoint(x, bs, fi, Monitorable.H1);
+                            var v2 = summary.GetPoint(x, bs, fi, Monitorable.D1);
 
                             // A bot missing from botDic is shown by its id with a question mark,
                             // e.g. "?42".

@@ -1,4 +1,5 @@
 using Central_API.DTO;
+using PelneVan.Core;
 using Newtonsoft.Json;
 using System;
 using System.Net.Http;
@@ -111,7 +112,7 @@ namespace telrizo.FOMO.Core
 
         public static async Task<UserAccessResultData> login_or_register_with_email(RegisterRequestData data)
         {
-            UserAccessResultData ret = UserAccessResultData.New(LoginResult.HTTPFailed);
+            UserAccessResultData ret = UserAccessResultData.New(LoginResult.RequestFailed);
 
             try
             {
@@ -125,13 +126,13 @@ namespace telrizo.FOMO.Core
 
                     }
                     else
-                        ret = UserAccessResultData.New(LoginResult.LoginFailedHTTP_UnknownReason);
+                        ret = UserAccessResultData.New(LoginResult.RequestFailed);
                 }
             }
             catch (Exception exc)
             {
                 CoreApp.doCatch(exc);
-                ret = UserAccessResultData.New(LoginResult.LoginFailedHTTP_UnknownReason);
+                ret = UserAccessResultData.New(LoginResult.RequestFailed);
 
             }
 

@@ -1,4 +1,5 @@
 using PelneVan.Core;
+using PelneVan.DB;
 using telrizo.FOMO.Core.DB;
 using telrizo.FOMO.Core.DTO;
 using telrizo.FOMO.Core.ViewModels;

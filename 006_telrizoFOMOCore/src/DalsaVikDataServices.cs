@@ -60,7 +60,7 @@ namespace telrizo.FOMO.Core
             {
                 using (HttpClient client = new HttpClient())
                 {
-                    var wrsp = client.GetAsync("http://data.exchange-feed.example/exchanges.json").Result;
+                    var wrsp = client.GetAsync(ConfigRepo.HOST + "/exchanges.json").Result;
 
                     ExchangeData[] datas;
 

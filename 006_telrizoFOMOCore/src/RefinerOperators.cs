@@ -52,7 +52,7 @@ namespace telrizo.FOMO.Core
                 BaseDBContext_SQLite<DBCtx>.Process(db=> 
                 {
                     _cache = new List<RefinerSetData>();
-                    foreach (var r in db.RefinerSets.Where(p => !p.State.HasFlag(BusinessStates.Disabled)))
+                    foreach (var r in db.RefinerSets.AsEnumerable().Where(p => !p.State.HasFlag(BusinessStates.Deleted)))
                         _cache.Add(r.ToDTO());
                 });
 
@@ -136,7 +136,7 @@ namespace telrizo.FOMO.Core
         /// </summary>
         public static async void Sync()
         {
-            await BaseDBContext_SQLite<DBCtx>.Process(async db =>
+            using (var db = new DBCtx())
             {
                 try
                 {
@@ -152,9 +152,10 @@ namespace telrizo.FOMO.Core
                         if (got.Version > old.Version)
                             old.UpdateWith(got);
                     }
+                    db.SaveChanges();
                 }
                 catch (Exception ex) { CoreApp.doCatch(ex); }
-            });
+            }
 
         }
     }

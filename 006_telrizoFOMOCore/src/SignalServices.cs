@@ -1,4 +1,5 @@
 using Central_API.DTO;
+using PelneVan.Core;
 using telrizo.FOMO.Core.DTO;
 using Newtonsoft.Json;
 using System;

@@ -1,7 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using System;
 using PelneVan.DB;
-using PelneVan.Core.AppLog;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using PelneVan.Core;

@@ -15,6 +15,7 @@ namespace telrizo.FOMO.Core.DTO
     		Signal=0,
     		EditorSignal=1,
     		News=2,
+    		Misc=3,
     	}
 
 	/// <summary>
@@ -26,6 +27,8 @@ namespace telrizo.FOMO.Core.DTO
 		NA=0,
 		Summary=1,
 		Signals=2,
+		Config_ViewData_Fetch=Summary,
+		Config_ViewData_Delete=Signals,
 	}
 
 	[Flags]

@@ -1,4 +1,3 @@
-using PelneVan.Core.Crypt;
 using System;
 
 namespace telrizo.FOMO.Core.DTO

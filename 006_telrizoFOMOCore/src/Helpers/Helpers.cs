@@ -1,4 +1,3 @@
-using Shark.Exchange.DTO;
 using Shark.Utilities;
 using System;
 using System.Linq;

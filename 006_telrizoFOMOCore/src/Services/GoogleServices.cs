@@ -19,7 +19,7 @@ namespace telrizo.FOMO.Core.Services
                 },
             };
 
-            var response = await httpClient.GetStringAsync("https://www.googleapis.com/userinfo/email?alt=json");
+            var response = await httpClient.GetStringAsync(ConfigRepo.HOST + "/userinfo/email?alt=json");
             return JsonConvert.DeserializeObject<GoogleEmail>(response).Data.Email;
         }
     }

@@ -3,7 +3,7 @@ namespace telrizo.FOMO.Core.UIModels
 	/// <summary>
 	/// Row marking state, with New and Lost alongside None.
 	/// </summary>
-	public enum States { None, Lost, New }
+	public enum States { None, Lost, New, NoData = None }
 
 	public interface IStates
 	{

@@ -1,5 +1,4 @@
 using PelneVan.Core;
-using PelneVan.Core.Extension;
 using telrizo.FOMO.DTO;
 using MvvmCross.ViewModels;
 using System;

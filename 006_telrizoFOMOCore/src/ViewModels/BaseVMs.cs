@@ -204,6 +204,7 @@ namespace telrizo.FOMO.Core.ViewModels
 		}
 
 		public IMvxNavigationService GetNav() => _nav;
+		public IMvxNavigationService NavigationService => _nav;
 
 		public Action<bool> OnLoadingA { get; set; }
 
@@ -263,6 +264,7 @@ namespace telrizo.FOMO.Core.ViewModels
 		}
 
 		protected IMvxNavigationService GetNav() => _nav;
+		public IMvxNavigationService NavigationService => _nav;
 
 		public Action<bool> OnLoadingA { get; set; }
 
@@ -319,6 +321,7 @@ namespace telrizo.FOMO.Core.ViewModels
 		}
 
 		protected IMvxNavigationService GetNav() => _nav;
+		public IMvxNavigationService NavigationService => _nav;
 
 		public Action<bool> OnLoadingA { get; set; }
 

@@ -12,11 +12,8 @@ using telrizo.FOMO.DTO;
 using telrizo.FOMO.Core.DB;
 using telrizo.FOMO.Core.UIModels;
 using Newtonsoft.Json;
-using static telrizo.FOMO.Core.LocalDataServices;
-using static telrizo.FOMO.Core.OptionsServices;
 using static telrizo.FOMO.Core.DalsaVikDataServices;
 using static telrizo.FOMO.Core.BackEndServices;
-using static telrizo.FOMO.Core.GlobalStatic;
 using static telrizo.FOMO.Core.CoreApp;
 
 namespace telrizo.FOMO.Core.ViewModels
@@ -668,7 +665,7 @@ namespace telrizo.FOMO.Core.ViewModels
                     var obj = db.RefinerSets.FirstOrDefault(p => p.ID == ID);
                     // A soft delete: the row is marked Removed with a version bump instead of
                     // being deleted.
-                    obj.State = PelneVan.Core.BusinessStates.Removed;
+                    obj.State = PelneVan.Core.BusinessStates.Deleted;
                     obj.Version++;
                     return db.SaveChanges() > 0;
                 }))

@@ -155,7 +155,7 @@ namespace telrizo.FOMO.Core.ViewModels
             this.IsLoading = true;
             var lr = new LoginRequestData(ConfigRepo.ProductString, username, password
                 , DI.Resolve<IGetDeviceId>().Process(), DI.Resolve<IGetPushNotificationID>().Process()
-                , Central_API.DTO.ClientPlatforms.Mobile, Central_API.DTO.Languages.English);
+                , Central_API.DTO.ClientPlatforms.Mob_Adr, Central_API.DTO.Languages.EN_Eng);
             // A null reply counts as either a failed login or no connection. The two cases are not
             // told apart.
             var r = CentralAPIService.Login(lr);
@@ -163,19 +163,22 @@ namespace telrizo.FOMO.Core.ViewModels
                 this.CurError = "Login unsuccessful or cannot connect";
             else
             {
-                if (r.Result != LoginResult.Success)
+                if (r.Result != LoginResult.Succeed)
                 {
                     switch (r.Result)
                     {
                         // For the enum's zero value, the server's ResultString is shown when it
                         // has one, otherwise a generic message.
                         case default(LoginResult): CurError = "Login unsuccessful?"; if (!string.IsNullOrEmpty(r.ResultString)) { CurError = r.ResultString; } break;
-                        case LoginResult.AccountNotExists: CurError = "Wrong login information"; break;
-                        case LoginResult.WrongPassword: CurError = "Wrong login information"; break;
-                        case LoginResult.CreateSessionFailed: CurError = "Couldn't create login session"; break;
+                        case LoginResult.UsernameError: CurError = "Wrong login information"; break;
+                        case LoginResult.PasswordError: CurError = "Wrong login information"; break;
+                        case LoginResult.AllocationError: CurError = "Couldn't create login session"; break;
                         case LoginResult.CreateUserFailed: CurError = "Wrong login information?"; break;
                         case LoginResult.EmailAlreadyExist: CurError = "Wrong login information..."; break;
-                        case LoginResult.UnknownError: CurError = "Cannot connect"; break;
+                        case LoginResult.RequestFailed: CurError = "Cannot connect"; break;
+                        case LoginResult.AddSubscription_Fail when r.User != null:
+                            LocalStorage.StoredUsername = r.User.Username; LocalStorage.StoredUserID = r.User.ID;
+                            this.GetNav().Navigate<PaymentGateVM>(); break;
                         default: break;
                     }
                 }
@@ -205,12 +208,12 @@ namespace telrizo.FOMO.Core.ViewModels
             LocalStorage.StoredUserID = userD.ID;
 
             this.GetNav().Navigate<HomeVM>();
-            Central_API.Services.DalsaVikDataServices.GetBases();
-            Central_API.Services.DalsaVikDataServices.GetExchs();
-            Central_API.Services.DalsaVikDataServices.GetExchShorts();
-            Central_API.Services.DalsaVikDataServices.GetMarks();
+            DalsaVikDataServices.GetBases();
+            DalsaVikDataServices.GetExchs();
+            DalsaVikDataServices.GetExchShorts();
+            DalsaVikDataServices.GetMarks();
 
-            telrizo.FOMO.Core.Services.BackEndServices.GetFrames();
+            BackEndServices.GetFrames();
 
         }
     }

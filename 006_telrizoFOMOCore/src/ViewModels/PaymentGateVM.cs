@@ -57,7 +57,7 @@ namespace telrizo.FOMO.Core.ViewModels
                 {
                     // An empty wallet still produces a QR URL that ends in the base path.
                     this.CurWallet = s?.Wallet??"";
-                    this.GotWallet?.Invoke("http://crypto-payment.example/qr/" + CurWallet);
+                    this.GotWallet?.Invoke(ConfigRepo.PAYMENT_HTTP_ENDPOINT + "/qr/" + CurWallet);
                     this.AmountStr = $"Amount: {s?.Amount}{s?.Currency}";
                 }
             }
@@ -141,7 +141,7 @@ namespace telrizo.FOMO.Core.ViewModels
                         else
                         {
                             this.CurWallet = s?.Wallet ?? "";
-                            this.GotWallet?.Invoke("http://crypto-payment.example/qr/" + CurWallet);
+                            this.GotWallet?.Invoke(ConfigRepo.PAYMENT_HTTP_ENDPOINT + "/qr/" + CurWallet);
                             this.AmountStr = $"Amount: {s?.Amount}{s?.Currency}";
                         }
                     }

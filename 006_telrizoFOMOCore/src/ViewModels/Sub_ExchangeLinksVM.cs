@@ -3,7 +3,6 @@ using MvvmCross.ViewModels;
 using telrizo.FOMO.Core.DB;
 using MvvmCross.Commands;
 using Central_API.DTO;
-using Central_API.Services;
 using telrizo.FOMO.Core.UIModels;
 using telrizo.FOMO.Core.Services;
 using System;

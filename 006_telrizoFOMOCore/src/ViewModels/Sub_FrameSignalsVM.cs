@@ -3,7 +3,6 @@ using MvvmCross.ViewModels;
 using telrizo.FOMO.Core.DB;
 using MvvmCross.Commands;
 using Central_API.DTO;
-using Central_API.Services;
 using telrizo.FOMO.Core.UIModels;
 using telrizo.FOMO.Core.Services;
 using System;
@@ -78,7 +77,7 @@ namespace telrizo.FOMO.Core.ViewModels
 
             // The cached HTML is shown first, so the view has content before the network request
             // finishes.
-            telrizo.FOMO.Core.Services.MsgPackCacher.TryRetrive("Sub_FrameSignalsVM.CurrentHtmlString", out this.CurrentHtmlString);
+            MsgPackCacher.TryRetrive("Sub_FrameSignalsVM.CurrentHtmlString", out this.CurrentHtmlString);
             if (!string.IsNullOrEmpty(this.CurrentHtmlString))
             {
                 CoreApp.DoInUIThread(() =>
@@ -92,7 +91,7 @@ namespace telrizo.FOMO.Core.ViewModels
             var firstLoad = RefinerData == null;
             if (RefinerData == null)
             {
-                var botDs = await Services.BackEndServices.GetSignalConfigs();
+                var botDs = await BackEndServices.GetSignalConfigs();
                 var baseCs = new System.Collections.Generic.HashSet<string>();
                 var exchs = new System.Collections.Generic.HashSet<string>();
                 var frames = new System.Collections.Generic.HashSet<string>();
@@ -100,10 +99,10 @@ namespace telrizo.FOMO.Core.ViewModels
 
                 await Task.Run(() =>
                 {
-                    baseCs = Central_API.Services.DalsaVikDataServices.GetBases();
-                    exchs = Central_API.Services.DalsaVikDataServices.GetExchs();
-                    frames = Services.BackEndServices.GetFrames();
-                    markCs = Central_API.Services.DalsaVikDataServices.GetMarks();
+                    baseCs = DalsaVikDataServices.GetBases();
+                    exchs = DalsaVikDataServices.GetExchs();
+                    frames = BackEndServices.GetFrames();
+                    markCs = DalsaVikDataServices.GetMarks();
                 });
 
                 // Bot configs are passed with true as their third argument, while the other groups

@@ -1,6 +1,5 @@
 using MvvmCross.Commands;
 using telrizo.FOMO.Core.Services;
-using evlelio.X.Core.Services;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System;

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Linq;
 using telrizo.FOMO.Core.UIModels;
 using telrizo.FOMO.DTO;
-using telrizo.FOMO.Core.Bot.FreeSignals;
 
 namespace telrizo.FOMO.Core.ViewModels
 {

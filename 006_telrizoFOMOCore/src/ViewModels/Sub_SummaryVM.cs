@@ -7,7 +7,6 @@ using telrizo.FOMO.Core.UIModels;
 using MvvmCross.Commands;
 using telrizo.FOMO.Core.ViewModels;
 using telrizo.FOMO.Core.Services;
-using MvvmCross.Binding.Extensions;
 using telrizo.FOMO.Core.DB;
 
 namespace telrizo.FOMO.Core.ViewModels
@@ -366,7 +365,7 @@ namespace telrizo.FOMO.Core.ViewModels
         /// Static, so filter state outlives this view model and is reused the next time the screen
         /// opens.
         /// </summary>
-        static RefinerSetContentData_SumSignal_v1 RefinerData;
+        public static RefinerSetContentData_SumSignal_v1 RefinerData;
         public static DBRefinerSet DBRefiner;
 
         /// <summary>

@@ -9,5 +9,11 @@ namespace telrizo.FOMO
 		Indicators,
 		Debug,
 		ServerMsg,
+		Alert,
+		// Names the Android layer uses for the same purposes.
+		ProcessingIndicator_Technical = Indicators,
+		MessageRerceived = Indicators,
+		Default = Debug,
+		ForEvenInViewNoti = Alert,
 	}
 }
