@@ -20,7 +20,6 @@ using Android.Widget;
 using Java.Lang;
 using Java.Lang.Reflect;
 using telrizo.FOMO.Core;
-using telrizo.FOMO.Core.Models;
 using Color = Android.Graphics.Color;
 using FileProvider = Android.Support.V4.Content.FileProvider;
 using Object = Java.Lang.Object;

@@ -11,7 +11,7 @@ namespace telrizo.FOMO
     {
         public ClientPlatforms Process()
         {
-            return ClientPlatforms.Android;
+            return ClientPlatforms.Mob_Adr;
         }
     }
 }

@@ -11,7 +11,7 @@ namespace telrizo.FOMO
     {
         public Languages Process()
         {
-            return Languages.English;
+            return Languages.EN_Eng;
         }
     }
 }

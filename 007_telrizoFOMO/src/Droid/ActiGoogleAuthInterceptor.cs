@@ -10,6 +10,7 @@ using PelneVan.Core;
 using telrizo.FOMO.Droid.Views;
 using MvvmCross.ViewModels;
 using Object = Java.Lang.Object;
+using DI = telrizo.FOMO.Core.DI;
 
 namespace telrizo.FOMO.Droid
 {
@@ -41,7 +42,7 @@ namespace telrizo.FOMO.Droid
         {
             while(string.IsNullOrEmpty(LocalStorage.StoredUsername))
                 await System.Threading.Tasks.Task.Delay(50);
-            var ret = CentralAPIService.CompleteUser
+            CentralAPIService.CompleteUser
             (
                 new Central_API.DTO.UserCompletionData
                 (

@@ -34,6 +34,16 @@ namespace telrizo.FOMO.Droid
             JobHub.RegisterJobs(this);
         }
 
+        /// <summary>
+        /// The core (DI, database, version tracking) is started before any activity or service
+        /// of the process runs.
+        /// </summary>
+        public override void OnCreate()
+        {
+            CoreApp.PreInitialize();
+            base.OnCreate();
+        }
+
         #region Activity Routines
         /// <summary>
         /// Pruning drops destroyed or finishing activities first, so the getter returns the most

@@ -17,13 +17,21 @@ namespace telrizo.FOMO.Droid
         , Theme = "@style/telrizo.FOMO.Splash"
         , NoHistory = true
         , Icon = "@mipmap/ic_launcher"
+        , MainLauncher = true
     )]
-    public class MvxSplashScreen : MvxSplashScreenAppCompatActivity
+    public class SplashActivity : MvxSplashScreenAppCompatActivity
     {
+        /// <summary>
+        /// When set, GetLocalWorkDir keeps the app's data under externalPath instead of the
+        /// personal folder.
+        /// </summary>
+        public static bool external;
+        public static string externalPath;
+
         /// <summary>
         /// Shows the blank layout while MvvmCross setup runs.
         /// </summary>
-        public MvxSplashScreen() : base(Resource.Layout.blank_view)
+        public SplashActivity() : base(Resource.Layout.blank_view)
         {
         }
     }

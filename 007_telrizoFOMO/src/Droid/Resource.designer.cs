@@ -9,6 +9,295 @@ namespace telrizo.FOMO.Droid {
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "1.0.0.0")]
 	public partial class Resource {
 		
+		public class Color {
+			
+			// aapt resource value: 0x7f0c0000
+			public const int accent = 2131492864;
+			
+			static Color() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Color() {
+			}
+		}
+		
+		public class Drawable {
+			
+			// aapt resource value: 0x7f020000
+			public const int stat_notify_chat = 2130837504;
+			
+			static Drawable() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Drawable() {
+			}
+		}
+		
+		public class Id {
+			
+			// aapt resource value: 0x7f0a0000
+			public const int Summary = 2131361792;
+			
+			// aapt resource value: 0x7f0a0001
+			public const int Notify = 2131361793;
+			
+			// aapt resource value: 0x7f0a0002
+			public const int Hints = 2131361794;
+			
+			// aapt resource value: 0x7f0a0003
+			public const int News = 2131361795;
+			
+			// aapt resource value: 0x7f0a0004
+			public const int Settings = 2131361796;
+			
+			// aapt resource value: 0x7f0a0005
+			public const int Signals = 2131361797;
+			
+			// aapt resource value: 0x7f0a0006
+			public const int Chart = 2131361798;
+			
+			// aapt resource value: 0x7f0a0007
+			public const int Calendar = 2131361799;
+			
+			// aapt resource value: 0x7f0a0008
+			public const int Links = 2131361800;
+			
+			// aapt resource value: 0x7f0a0009
+			public const int TitleBar = 2131361801;
+			
+			// aapt resource value: 0x7f0a000a
+			public const int bottomNavigation = 2131361802;
+			
+			// aapt resource value: 0x7f0a000b
+			public const int fragment_container = 2131361803;
+			
+			// aapt resource value: 0x7f0a000c
+			public const int DebugTXT = 2131361804;
+			
+			// aapt resource value: 0x7f0a000d
+			public const int butt_anal = 2131361805;
+			
+			// aapt resource value: 0x7f0a000e
+			public const int butt_hints = 2131361806;
+			
+			// aapt resource value: 0x7f0a000f
+			public const int butt_vids = 2131361807;
+			
+			// aapt resource value: 0x7f0a0010
+			public const int butt_share = 2131361808;
+			
+			// aapt resource value: 0x7f0a0011
+			public const int currencySelectionList = 2131361809;
+			
+			// aapt resource value: 0x7f0a0012
+			public const int dataPopup_Container = 2131361810;
+			
+			// aapt resource value: 0x7f0a0013
+			public const int fra_cont = 2131361811;
+			
+			// aapt resource value: 0x7f0a0014
+			public const int grad_h1 = 2131361812;
+			
+			// aapt resource value: 0x7f0a0015
+			public const int grad_h2 = 2131361813;
+			
+			// aapt resource value: 0x7f0a0016
+			public const int img_1 = 2131361814;
+			
+			// aapt resource value: 0x7f0a0017
+			public const int listFetchTxt = 2131361815;
+			
+			// aapt resource value: 0x7f0a0018
+			public const int percentLoading = 2131361816;
+			
+			// aapt resource value: 0x7f0a0019
+			public const int relpare = 2131361817;
+			
+			// aapt resource value: 0x7f0a001a
+			public const int rv = 2131361818;
+			
+			// aapt resource value: 0x7f0a001b
+			public const int swipeRefreshLayout = 2131361819;
+			
+			// aapt resource value: 0x7f0a001c
+			public const int switch_mute = 2131361820;
+			
+			// aapt resource value: 0x7f0a001d
+			public const int txt_2 = 2131361821;
+			
+			// aapt resource value: 0x7f0a001e
+			public const int txt_d1point = 2131361822;
+			
+			// aapt resource value: 0x7f0a001f
+			public const int txt_d1pri = 2131361823;
+			
+			// aapt resource value: 0x7f0a0020
+			public const int txt_h1point = 2131361824;
+			
+			// aapt resource value: 0x7f0a0021
+			public const int txt_h1pri = 2131361825;
+			
+			// aapt resource value: 0x7f0a0022
+			public const int txt_head = 2131361826;
+			
+			// aapt resource value: 0x7f0a0023
+			public const int txt_m5point = 2131361827;
+			
+			// aapt resource value: 0x7f0a0024
+			public const int txt_m5pri = 2131361828;
+			
+			// aapt resource value: 0x7f0a0025
+			public const int webView = 2131361829;
+			
+			// aapt resource value: 0x7f0a0026
+			public const int txt_username = 2131361830;
+			
+			// aapt resource value: 0x7f0a0027
+			public const int txt_password = 2131361831;
+			
+			// aapt resource value: 0x7f0a0028
+			public const int txt_error = 2131361832;
+			
+			// aapt resource value: 0x7f0a0029
+			public const int txt_version = 2131361833;
+			
+			// aapt resource value: 0x7f0a002a
+			public const int butt_login = 2131361834;
+			
+			// aapt resource value: 0x7f0a002b
+			public const int butt_google = 2131361835;
+			
+			// aapt resource value: 0x7f0a002c
+			public const int txt_title = 2131361836;
+			
+			// aapt resource value: 0x7f0a002d
+			public const int butt_filter = 2131361837;
+			
+			// aapt resource value: 0x7f0a002e
+			public const int butt_back = 2131361838;
+			
+			// aapt resource value: 0x7f0a002f
+			public const int butt_done = 2131361839;
+			
+			// aapt resource value: 0x7f0a0030
+			public const int butt_apply = 2131361840;
+			
+			// aapt resource value: 0x7f0a0031
+			public const int butt_check = 2131361841;
+			
+			// aapt resource value: 0x7f0a0032
+			public const int txt_wallet = 2131361842;
+			
+			// aapt resource value: 0x7f0a0033
+			public const int txt_amount = 2131361843;
+			
+			// aapt resource value: 0x7f0a0034
+			public const int txt_refcode = 2131361844;
+			
+			// aapt resource value: 0x7f0a0035
+			public const int img_qr = 2131361845;
+			
+			// aapt resource value: 0x7f0a0036
+			public const int txt_search = 2131361846;
+			
+			// aapt resource value: 0x7f0a0037
+			public const int chk_all = 2131361847;
+			
+			// aapt resource value: 0x7f0a0038
+			public const int chk_item = 2131361848;
+			
+			// aapt resource value: 0x7f0a0039
+			public const int switch_debug = 2131361849;
+			
+			// aapt resource value: 0x7f0a003a
+			public const int txt_port = 2131361850;
+			
+			// aapt resource value: 0x7f0a003b
+			public const int txt_debugcode = 2131361851;
+			
+			// aapt resource value: 0x7f0a003c
+			public const int butt_logout = 2131361852;
+			
+			// aapt resource value: 0x7f0a003d
+			public const int butt_signals = 2131361853;
+			
+			// aapt resource value: 0x7f0a003e
+			public const int butt_exchs = 2131361854;
+			
+			// aapt resource value: 0x7f0a003f
+			public const int butt_bases = 2131361855;
+			
+			// aapt resource value: 0x7f0a0040
+			public const int butt_frames = 2131361856;
+			
+			// aapt resource value: 0x7f0a0041
+			public const int butt_markets = 2131361857;
+			
+			// aapt resource value: 0x7f0a0042
+			public const int butt_preset = 2131361858;
+			
+			// aapt resource value: 0x7f0a0043
+			public const int butt_option = 2131361859;
+			
+			// aapt resource value: 0x7f0a0044
+			public const int chk_newsonly = 2131361860;
+			
+			// aapt resource value: 0x7f0a0045
+			public const int txt_value = 2131361861;
+			
+			// aapt resource value: 0x7f0a0046
+			public const int hdr_abc = 2131361862;
+			
+			// aapt resource value: 0x7f0a0047
+			public const int hdr_at = 2131361863;
+			
+			// aapt resource value: 0x7f0a0048
+			public const int hdr_base = 2131361864;
+			
+			// aapt resource value: 0x7f0a0049
+			public const int hdr_exch = 2131361865;
+			
+			// aapt resource value: 0x7f0a004a
+			public const int hdr_m5pt = 2131361866;
+			
+			// aapt resource value: 0x7f0a004b
+			public const int hdr_m5pr = 2131361867;
+			
+			// aapt resource value: 0x7f0a004c
+			public const int hdr_h1pt = 2131361868;
+			
+			// aapt resource value: 0x7f0a004d
+			public const int hdr_h1pr = 2131361869;
+			
+			// aapt resource value: 0x7f0a004e
+			public const int hdr_d1pt = 2131361870;
+			
+			// aapt resource value: 0x7f0a004f
+			public const int hdr_d1pr = 2131361871;
+			
+			static Id() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Id() {
+			}
+		}
+		
+		public class Style {
+			
+			// aapt resource value: 0x7f0d0000
+			public const int MaterialAlertDialogStyle = 2131558400;
+			
+			static Style() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Style() {
+			}
+		}
+		
 		public class Layout {
 			
 			// aapt resource value: 0x7f040000
@@ -305,6 +594,102 @@ namespace telrizo.FOMO.Droid {
 			// aapt resource value: 0x7f040061
 			public const int ztest_item_list_coin_report_title_only = 2130968673;
 			
+			// aapt resource value: 0x7f040062
+			public const int blank_view = 2130968674;
+			
+			// aapt resource value: 0x7f040063
+			public const int Page_Login = 2130968675;
+			
+			// aapt resource value: 0x7f040064
+			public const int Page_Home = 2130968676;
+			
+			// aapt resource value: 0x7f040065
+			public const int Page_CoinReportHome = 2130968677;
+			
+			// aapt resource value: 0x7f040066
+			public const int Page_PaymentGate = 2130968678;
+			
+			// aapt resource value: 0x7f040067
+			public const int Page_Debug = 2130968679;
+			
+			// aapt resource value: 0x7f040068
+			public const int Page_NewsSingleCategory = 2130968680;
+			
+			// aapt resource value: 0x7f040069
+			public const int Page_CoinMarketCalCate = 2130968681;
+			
+			// aapt resource value: 0x7f04006a
+			public const int Sub_Hints = 2130968682;
+			
+			// aapt resource value: 0x7f04006b
+			public const int Sub_NewsOverview = 2130968683;
+			
+			// aapt resource value: 0x7f04006c
+			public const int Sub_Prefs_Profile = 2130968684;
+			
+			// aapt resource value: 0x7f04006d
+			public const int Sub_SingleC_Signal = 2130968685;
+			
+			// aapt resource value: 0x7f04006e
+			public const int Sub_Summary = 2130968686;
+			
+			// aapt resource value: 0x7f04006f
+			public const int Sub_SingleC_Calendar = 2130968687;
+			
+			// aapt resource value: 0x7f040070
+			public const int Sub_ExchangeLinks = 2130968688;
+			
+			// aapt resource value: 0x7f040071
+			public const int Sub_NewsList = 2130968689;
+			
+			// aapt resource value: 0x7f040072
+			public const int Sub_SignalList = 2130968690;
+			
+			// aapt resource value: 0x7f040073
+			public const int Editor_Chart_Config = 2130968691;
+			
+			// aapt resource value: 0x7f040074
+			public const int Editor_Choice = 2130968692;
+			
+			// aapt resource value: 0x7f040075
+			public const int Editor_Choices = 2130968693;
+			
+			// aapt resource value: 0x7f040076
+			public const int Editor_RefinerList = 2130968694;
+			
+			// aapt resource value: 0x7f040077
+			public const int Editor_Refiner_Config = 2130968695;
+			
+			// aapt resource value: 0x7f040078
+			public const int Editor_Refiner_Data = 2130968696;
+			
+			// aapt resource value: 0x7f040079
+			public const int Editor_String = 2130968697;
+			
+			// aapt resource value: 0x7f04007a
+			public const int Itm_CoinReport = 2130968698;
+			
+			// aapt resource value: 0x7f04007b
+			public const int Itm_NewsOverview = 2130968699;
+			
+			// aapt resource value: 0x7f04007c
+			public const int Itm_News = 2130968700;
+			
+			// aapt resource value: 0x7f04007d
+			public const int Itm_Signal = 2130968701;
+			
+			// aapt resource value: 0x7f04007e
+			public const int Itm_Title = 2130968702;
+			
+			// aapt resource value: 0x7f04007f
+			public const int Itm_OptionCheck = 2130968703;
+			
+			// aapt resource value: 0x7f040080
+			public const int Itm_ExchLink = 2130968704;
+			
+			// aapt resource value: 0x7f040081
+			public const int Itm_Event = 2130968705;
+			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -514,6 +899,15 @@ namespace telrizo.FOMO.Droid {
 			
 			// aapt resource value: 0x7f080032
 			public const int view_scroll_translation_autohide_behavior = 2131230770;
+			
+			// aapt resource value: 0x7f080040
+			public const int default_notification_channel_id = 2131230784;
+			
+			// aapt resource value: 0x7f080041
+			public const int default_notification_color = 2131230785;
+			
+			// aapt resource value: 0x7f080042
+			public const int default_notification_icon = 2131230786;
 			
 			static String() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

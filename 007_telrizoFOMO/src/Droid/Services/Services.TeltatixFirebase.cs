@@ -100,7 +100,7 @@ namespace telrizo.FOMO.Droid.Services {
                 // JSON.
                 if(s_datacontent == "nodata") {
                     var tem = new LocalNotifying();
-                    tem.Show(s_title , s_content , type: LocalNotifyingPurpose.ForEvenInViewNoti);
+                    tem.Show(s_title , s_content , purpose: LocalNotifyingPurpose.ForEvenInViewNoti);
                     return;
                 }
 

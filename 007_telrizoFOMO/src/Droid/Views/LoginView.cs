@@ -83,14 +83,14 @@ namespace telrizo.FOMO.Droid.Views
 
                 DI.Resolve<IGetDeviceId>().Process(),
                 DI.Resolve<IGetPushNotificationID>().Process(),
-                ClientPlatforms.Android, Languages.English
+                ClientPlatforms.Mob_Adr, Languages.EN_Eng
 
             );
 
             LoginVM.IsLoading = true;
             var serviceAnswer = await CentralAPIService.login_or_register_with_email(req);
 
-            if (serviceAnswer.Result == LoginResult.UserAccess_Success)
+            if (serviceAnswer.Result == LoginResult.Succeed)
             {
                 CoreApp.DoToast($"Connected with {email}");
                 LocalStorage.StoredUsername = email;
@@ -117,7 +117,7 @@ namespace telrizo.FOMO.Droid.Views
                     LoginVM.GetNav().Navigate<LoginVM>();
                 }
             }
-            else if (serviceAnswer.Result == LoginResult.Failed)
+            else if (serviceAnswer.Result == LoginResult.RequestFailed)
             {
                 CoreApp.DoToast("Failed connecting with server");
 

@@ -166,7 +166,7 @@ namespace telrizo.FOMO.Droid.Views
     /// <summary>
     /// Helpers shared by the base activities.
     /// </summary>
-    public static class Extensions
+    public static class BaseViewExtensions
     {
         /// <summary>
         /// Adds a full-screen 60% white overlay with a centred spinner; both are shown while
