@@ -20,7 +20,8 @@ namespace telrizo.FOMO.Core
                 CoreApp.SLogOut();
                 return;
             }
-            CentralAPIService.CheckSessionCred(LocalStorage.CredentialID);
+            if (!CentralAPIService.CheckSessionCred(LocalStorage.CredentialID))
+                CoreApp.SLogOut();
             
         }
     }

@@ -55,7 +55,30 @@ namespace Android.Runtime
 
 		public static Activity Top => Activities.LastOrDefault(a => !a.IsFinishing && !a.IsDestroyed);
 		public static bool IsUiThread => Thread.CurrentThread == uiThread;
-		public static bool IsIdle { get { lock (queue) return queue.Count == 0; } }
+		public static bool IsIdle { get { lock (queue) return queue.Count == 0 && httpInFlight == 0; } }
+
+		/// <summary>HTTP requests of the process still waiting for their answer (System.Net.Http's diagnostic events).</summary>
+		static int httpInFlight;
+		static readonly IDisposable httpWatch = System.Diagnostics.DiagnosticListener.AllListeners.Subscribe(new Watch<System.Diagnostics.DiagnosticListener>(l =>
+		{
+			if (l.Name == "HttpHandlerDiagnosticListener")
+				// (An answer to a request sent before this subscription is not counted below zero.)
+				l.Subscribe(new Watch<KeyValuePair<string, object>>(e =>
+				{
+					if (e.Key == "System.Net.Http.Request") Interlocked.Increment(ref httpInFlight);
+					else if (Interlocked.Decrement(ref httpInFlight) < 0) Interlocked.Increment(ref httpInFlight);
+				}),
+					name => name == "System.Net.Http.Request" || name == "System.Net.Http.Response");
+		}));
+
+		sealed class Watch<T> : IObserver<T>
+		{
+			readonly Action<T> next;
+			public Watch(Action<T> next) { this.next = next; }
+			public void OnNext(T value) => next(value);
+			public void OnError(Exception error) { }
+			public void OnCompleted() { }
+		}
 
 		public static void Post(Action action) { lock (queue) queue.Enqueue(action); }
 
@@ -75,13 +98,13 @@ namespace Android.Runtime
 			}
 		}
 
-		/// <summary>Pumps until nothing has been queued for quietMs; false if still busy after timeoutMs.</summary>
+		/// <summary>Pumps until nothing has been queued (UI loop, thread pool) and no HTTP request was waiting for quietMs; false if still busy after timeoutMs.</summary>
 		public static bool RunUntilIdle(int quietMs = 300, int timeoutMs = 30000)
 		{
 			var start = DateTime.UtcNow;
 			for (var last = start; ; Thread.Sleep(5))
 			{
-				if (Pump() > 0) last = DateTime.UtcNow;
+				if (Pump() > 0 || Volatile.Read(ref httpInFlight) > 0 || ThreadPool.PendingWorkItemCount > 0) last = DateTime.UtcNow;
 				if ((DateTime.UtcNow - last).TotalMilliseconds >= quietMs) return true;
 				if ((DateTime.UtcNow - start).TotalMilliseconds >= timeoutMs) return false;
 			}
@@ -116,6 +139,7 @@ namespace Android.Runtime
 			foreach (var list in new System.Collections.IList[] { Activities, Toasts, Notifications, Dialogs, Jobs, OutsideIntents, Errors })
 				lock (list) list.Clear();
 			App = null;
+			Xamarin.Auth.OAuth2Authenticator.Open = null;
 		}
 
 		internal static void StartActivity(Intent intent) => Post(() => Launch(intent));
@@ -282,6 +306,15 @@ namespace Android.Runtime
 
 		/// <summary>Host: go to a URL (a tapped link).</summary>
 		public Task Navigate(string url) => Go(url, null);
+
+		/// <summary>Leaving the page with the back key cancels the sign-in that is open (Xamarin.Auth).</summary>
+		public override void OnBackPressed()
+		{
+			base.OnBackPressed();
+			var auth = Xamarin.Auth.OAuth2Authenticator.Open;
+			Xamarin.Auth.OAuth2Authenticator.Open = null;
+			auth?.OnCancelled();
+		}
 
 		/// <summary>Host: fill in the shown page's first form (its hidden fields plus these) and submit it.</summary>
 		public Task SubmitForm(IDictionary<string, string> fields)

@@ -128,6 +128,12 @@ namespace Xamarin.Auth
 		public event EventHandler<AuthenticatorCompletedEventArgs> Completed;
 		public event EventHandler<AuthenticatorErrorEventArgs> Error;
 
+		/// <summary>The flow whose sign-in page is open (GetUI) until its redirect arrives; leaving the page cancels it.</summary>
+		internal static OAuth2Authenticator Open;
+
+		/// <summary>The user left the sign-in page: Completed without an account.</summary>
+		internal void OnCancelled() => Completed?.Invoke(this, new AuthenticatorCompletedEventArgs(null));
+
 		public Intent GetUI(Context context)
 		{
 			var url = authorizeUrl + (authorizeUrl.Query.Length > 0 ? "&" : "?")
@@ -136,12 +142,14 @@ namespace Xamarin.Auth
 				+ "&response_type=code"
 				+ "&scope=" + Uri.EscapeDataString(scope ?? "")
 				+ "&state=" + state;
+			Open = this;
 			return new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
 		}
 
 		public virtual async void OnPageLoading(Uri url)
 		{
 			if (!url.OriginalString.StartsWith(redirectUrl.OriginalString)) return;
+			if (Open == this) Open = null;
 			var query = (url.Query.TrimStart('?') + "&" + url.Fragment.TrimStart('#')).Split('&', StringSplitOptions.RemoveEmptyEntries)
 				.Select(p => p.Split('=', 2)).GroupBy(p => Uri.UnescapeDataString(p[0]))
 				.ToDictionary(g => g.Key, g => Uri.UnescapeDataString(g.First().ElementAtOrDefault(1) ?? ""));

@@ -39,6 +39,7 @@ namespace DroidHost
   back                    the back key
   signin <email>          sign in with this e-mail on the Google sign-in page
   push <json>             a push message arrives, e.g. push {""Title"":""Hi"",""Content"":""Hello"",""DataContent"":""nodata""}
+  token                   Firebase issues a new push token
   jobs                    run the scheduled jobs
   toasts                  the toasts shown so far
   notifications [<n>]     the notifications shown; with n, tap notification n
@@ -103,6 +104,9 @@ namespace DroidHost
 				case "push":
 					Await(AndroidHost.DeliverPush(JsonSerializer.Deserialize<Dictionary<string, string>>(arg)));
 					return "delivered";
+				case "token":
+					Await(AndroidHost.RefreshPushToken());
+					return "new push token " + AndroidHost.PushToken;
 				case "jobs":
 					var jobs = AndroidHost.Jobs.ToList();
 					AndroidHost.RunJobs();

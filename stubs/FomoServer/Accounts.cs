@@ -170,6 +170,8 @@ namespace FomoServer
 
         public bool CheckCredential(string cred) { lock (gate) return cred != null && sessions.ContainsKey(cred); }
 
+        public bool ForgetCredential(string cred) { lock (gate) return cred != null && sessions.Remove(cred); }
+
         /// <summary>The user id a session credential belongs to, or null.</summary>
         public long? UserOf(string cred) { lock (gate) return cred != null && sessions.TryGetValue(cred, out var s) ? s.User : (long?)null; }
 

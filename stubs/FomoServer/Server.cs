@@ -94,6 +94,9 @@ namespace FomoServer
         /// <summary>The account with this user name or e-mail, or null.</summary>
         public Account FindUser(string userNameOrEmail) => Accounts.Find(userNameOrEmail);
 
+        /// <summary>The server no longer knows this session credential (as after a sign-out elsewhere); false if it did not.</summary>
+        public bool ForgetCredential(string credential) => Accounts.ForgetCredential(credential);
+
         internal static IResult Json(object o, int status = 200) =>
             Results.Content(JsonConvert.SerializeObject(o), "application/json", Encoding.UTF8, status);
 
