@@ -11,7 +11,7 @@ namespace telrizo.FOMO
         {
             // The app's personal folder is used unless SplashActivity has set its external flag.
             if (!SplashActivity.external)
-                return Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+                return Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 
             return SplashActivity.externalPath;
         }

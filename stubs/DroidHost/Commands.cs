@@ -53,13 +53,12 @@ namespace DroidHost
 		/// <summary>Starts the app on the data folder (a new process as Android would start it) and waits until it is idle.</summary>
 		public void Start(string dataDir)
 		{
-			// As on Android, the app's personal folder (HOME) and Essentials' app data folder are its files folder.
-			var files = Directory.CreateDirectory(Path.Combine(Path.GetFullPath(dataDir), "files")).FullName;
-			Environment.SetEnvironmentVariable("HOME", files);
+			// As on Android, the app's personal folder and Essentials' app data folder are one folder; .NET's personal
+			// folder on Linux is HOME/Documents, so HOME is the data folder.
+			var files = Directory.CreateDirectory(Path.Combine(Path.GetFullPath(dataDir), "Documents")).FullName;
+			Environment.SetEnvironmentVariable("HOME", Path.GetFullPath(dataDir));
 			Xamarin.Essentials.FileSystem.AppDataDirectory = files;
 			AndroidHost.Reset();
-			// A new process runs the MvvmCross setup again (asked of the MvvmCross.Android stand-in; done here meanwhile).
-			typeof(MvxAndroidSetupSingleton).GetField("setup", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
 			errorsSeen = 0;
 			AndroidHost.Start(typeof(DroidApp), dataDir);
 			Idle();

@@ -45,7 +45,11 @@ namespace MvvmCross.Platforms.Android.Core
 		static Type setupType;
 		static MvxAndroidSetup setup;
 
-		public static void RegisterSetupType<TSetup>() where TSetup : MvxAndroidSetup, new() => setupType = typeof(TSetup);
+		/// <summary>A new application object is a new process: its setup runs again.</summary>
+		public static void RegisterSetupType<TSetup>() where TSetup : MvxAndroidSetup, new()
+		{
+			lock (typeof(MvxAndroidSetupSingleton)) { setupType = typeof(TSetup); setup = null; }
+		}
 
 		/// <summary>Runs the registered setup once per process.</summary>
 		public static void EnsureInitialized()
