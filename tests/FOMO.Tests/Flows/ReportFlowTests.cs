@@ -37,6 +37,16 @@ namespace FOMO.Tests.Flows
 
 		static string[] Coins(string screen) => Regex.Matches(screen, "#txt_head \"  (\\w+) ").Select(m => m.Groups[1].Value).ToArray();
 
+		/// <summary>A frame report made now (the server's feed is read some seconds after its start).</summary>
+		static void Report(DataType type)
+		{
+			for (int i = 0; !AppSession.Server.MakeFrameReport(type); i++)
+			{
+				Assert.True(i < 30);
+				System.Threading.Thread.Sleep(1000);
+			}
+		}
+
 		static DataType[] Stored()
 		{
 			using (var db = new DBCtx()) return db.FrameReports.Select(p => (DataType)p.DataType).ToArray();
@@ -71,7 +81,7 @@ namespace FOMO.Tests.Flows
 		[Fact]
 		public void NotifyTabShowsFrameReportsAsHtmlAndKeepsThemInTheDatabase()
 		{
-			Assert.True(AppSession.Server.MakeFrameReport(DataType.H1));
+			Report(DataType.H1);
 			var app = AppSession.AtHome("rf-notify@fomo.example");
 			app.Run("nav Notify");
 			// Within 30 s of a fetch the app hands out the fetched list again without storing; opening the tab anew fetches again.
@@ -132,8 +142,8 @@ namespace FOMO.Tests.Flows
 		[Fact]
 		public void NotifyFilterOfFramesAndMarketsAppliesWithoutSaving()
 		{
-			Assert.True(AppSession.Server.MakeFrameReport(DataType.M5));
-			Assert.True(AppSession.Server.MakeFrameReport(DataType.H1));
+			Report(DataType.M5);
+			Report(DataType.H1);
 			Sub_FrameSignalsVM.RefinerData = null;
 			var app = AppSession.AtHome("rf-notify-filter@fomo.example");
 			app.Run("nav Notify");
