@@ -426,8 +426,8 @@ namespace telrizo.FOMO.Core
             {
                 return ReadReportsFromDb();
             }
-            // For 30 seconds after a store, the cached list is returned whatever newOnly says.
-            if (lastPullFrameReports != default(DateTime))
+            // For 30 seconds after a store, the cached list is returned to callers not asking for new reports only.
+            if (!newOnly && lastPullFrameReports != default(DateTime))
             {
                 if ((DateTime.Now - lastPullFrameReports).TotalSeconds < 30)
                 {

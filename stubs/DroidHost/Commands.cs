@@ -29,7 +29,7 @@ namespace DroidHost
 	public class Commands
 	{
 		public const string Help = @"Commands (<id> is a view's id name as the screen shows it after #; rows count from 0):
-  screen                  the current screen: activity, views, texts, states, list rows, web text, open dialog
+  screen                  the current screen: activity, views, texts, states, list rows, web text, open dialog, texts shared
   tap <id>                tap a view                 long <id>   long-press a view
   type <id> <text>        type text into a field (it replaces what is there)
   row [<list>] <n> [<id>] tap row n of a list (the first one shown if no list id), or the view <id> in that row
@@ -220,6 +220,9 @@ namespace DroidHost
 			for (int i = 0; i < top.ContentView.ChildCount; i++) Tree(sb, top.ContentView.GetChildAt(i), 0);
 			foreach (var d in AndroidHost.Dialogs.ToList())
 				sb.AppendLine(d is AlertDialog a ? $"dialog \"{a.Title}\": {a.Message} [{string.Join("] [", a.ButtonTexts)}]" : "dialog " + d.GetType().Name);
+			lock (AndroidHost.OutsideIntents)
+				foreach (var i in AndroidHost.OutsideIntents.Where(i => i.Action == Android.Content.Intent.ActionSend))
+					sb.AppendLine($"shared {i.Type}: {i.GetStringExtra(Android.Content.Intent.ExtraText)}");
 			return sb.ToString().TrimEnd();
 		}
 

@@ -76,7 +76,7 @@ namespace telrizo.FOMO.Core.UIModels
                 D1Point = (d1Pt == null || d1Pt == 0) ? "" : Math.Round(d1Pt.Value / 10).ToString("00"),
                 ColorMain = "#000000"
             });
-            UITitle.SetDetail(this);
+            UIBotEntries[UIBotEntries.Count - 1].SetDetail(this);
 
             botCount++;
             m5Pt ??= -1;

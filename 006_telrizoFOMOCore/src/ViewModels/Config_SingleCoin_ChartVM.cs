@@ -84,8 +84,8 @@ namespace telrizo.FOMO.Core.ViewModels {
             var chkd = await GetNav().Navigate<Editor_ChoiceSingleVM, RefinerItemData[], RefinerItemData>
                                                               (StaticBase.Select(p => new RefinerItemData(p)).ToArray()
                                         /*NOT CACHE LAST CHOICE TO KEEP THE CONFIG TITLE*/);
-            // Unlike the exchange pick, a cancelled pick resets the base to "...".
-            CurrentBases = chkd?.Title ?? "...";
+            // Like the exchange pick, a cancelled pick leaves the current base unchanged.
+            CurrentBases = chkd?.Title ?? CurrentBases;
         });
 
         public virtual IMvxCommand DoneCommand => new MvxCommand(() => {

@@ -158,7 +158,8 @@ namespace telrizo.FOMO.Core.ViewModels
         {
             Purpose = parameter.Purpose;
             CurrentRefinerDBObj = parameter.DBData;
-            CurrentRefinerObj = parameter.SetData;
+            // The screen edits a copy; the tab's own filter changes only when Done hands it back.
+            CurrentRefinerObj = JsonConvert.DeserializeObject<RefinerSetContentData_SumSignal_v1>(JsonConvert.SerializeObject(parameter.SetData));
             var obj = CurrentRefinerObj;
             CurrentNewsOnly = obj?.NewsOnly == true;
             // A missing or empty stored bot list means no filter. It falls back to every signal
@@ -614,6 +615,15 @@ namespace telrizo.FOMO.Core.ViewModels
                 {
                     var obj = db.RefinerSets.FirstOrDefault(p => p.ID == ID);
                     bool result = true;
+                    // The current filter content is serialized onto the row, and that row becomes
+                    // the current preset object; it is saved with the name.
+                    if (obj != null)
+                    {
+                        var str = JsonConvert.SerializeObject(CurrentRefinerObj);
+                        obj.ContentData = str;
+                        CurrentRefinerDBObj = obj;
+                    }
+
                     // Name and version are saved only when the name actually changed. An unchanged
                     // name counts as success.
                     if (obj.Name != newStr)
@@ -621,15 +631,6 @@ namespace telrizo.FOMO.Core.ViewModels
                         obj.Name = newStr;
                         obj.Version++;
                         result = db.SaveChanges() > 0;
-                    }
-
-                    // The current filter content is serialized onto the row, and that row becomes
-                    // the current preset object.
-                    if (obj != null)
-                    {
-                        var str = JsonConvert.SerializeObject(CurrentRefinerObj);
-                        obj.ContentData = str;
-                        CurrentRefinerDBObj = obj;
                     }
 
                     return result;

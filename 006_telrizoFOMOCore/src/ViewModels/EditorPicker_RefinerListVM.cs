@@ -55,8 +55,8 @@ namespace telrizo.FOMO.Core.ViewModels
             CurrentSet = parameter.DBSet;
 
 
-            // A null Datas array yields an empty list, not an exception.
-            var d = CurrentDatas?.Select(da => new UIRefinerSets(da))?.ToArray();
+            // A null Datas array yields an empty list, not an exception. Only the sets of this purpose are listed.
+            var d = CurrentDatas?.Where(da => da.Purpose == CurrentPurpose).Select(da => new UIRefinerSets(da))?.ToArray();
             if (d == null)
                 d = new UIRefinerSets[0];
             Collection = new ObservableCollection<UIRefinerSets>(d);

@@ -11,8 +11,8 @@ namespace telrizo.FOMO.Core.ViewModels
     using System.Threading.Tasks;
 
     /// <summary>
-    /// Multi-select picker: input is a fuzz threshold plus the offers, and the output is every row
-    /// currently shown, each with its checked state.
+    /// Multi-select picker: input is a fuzz threshold plus the offers, and the output is every
+    /// choice, each with its checked state.
     /// </summary>
     public class Editor_ChoicesVM : _BaseViewVM<(double fuzz, UIModels.RefinerItemData[] offers), UIModels.RefinerItemData[]>
     {
@@ -122,9 +122,8 @@ namespace telrizo.FOMO.Core.ViewModels
             {
                 return new MvxCommand(() =>
                 {
-                    // Only the rows that are visible are returned, so rows hidden by an active
-                    // search are left out of the result. Returns null if Choices is null.
-                    this.NavigationService.Close(this, Choices?.Select(p => new UIModels.RefinerItemData(p.ExtraId, p.Title, p.Checked))?.ToArray());
+                    // Every choice is returned, also rows hidden by an active search. Returns null if OrgChoices is null.
+                    this.NavigationService.Close(this, OrgChoices?.Select(p => new UIModels.RefinerItemData(p.ExtraId, p.Title, p.Checked))?.ToArray());
                 });
             }
         }

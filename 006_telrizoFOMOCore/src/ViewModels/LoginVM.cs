@@ -137,7 +137,7 @@ namespace telrizo.FOMO.Core.ViewModels
         }
         /// <summary>
         /// async void, so an exception thrown after the first await is not observed by the command.
-        /// IsLoading is reset only at the end of the method.
+        /// IsLoading is reset at the end of the method, or where incomplete input returns early.
         /// </summary>
         private async void DoLogin(string username, string password)
         {
@@ -148,9 +148,7 @@ namespace telrizo.FOMO.Core.ViewModels
 
             if (string.IsNullOrEmpty(username) || string.IsNullOrEmpty(password))
             {
-                // Returning here skips the reset at the end, so IsLoading stays true after
-                // incomplete input.
-                CurError = $"Login information is not complete <{username}> <{password}>"; return;
+                CurError = $"Login information is not complete <{username}> <{password}>"; this.IsLoading = false; return;
             }
             this.IsLoading = true;
             var lr = new LoginRequestData(ConfigRepo.ProductString, username, password

@@ -67,8 +67,7 @@ namespace telrizo.FOMO.Core.ViewModels
             LoadDatas(true, false);
         }
         /// <summary>
-        /// pullNew fetches reports from the back end. test skips filtering and is used after local
-        /// inserts.
+        /// pullNew fetches reports from the back end. test skips filtering.
         /// </summary>
         public async System.Threading.Tasks.Task LoadDatas(bool pullNew, bool test = false)
         {
@@ -122,10 +121,9 @@ namespace telrizo.FOMO.Core.ViewModels
             }
 
             var results = this.ALL_HTMLS;
-            // Filtering runs only when there are reports and the user's filter actually narrows
-            // the list.
+            // Filtering runs whenever there are reports, so a widened filter also resets the
+            // children an earlier filter narrowed.
             if (!test && !firstLoad && ALL_HTMLS.Count > 0)
-                if (RefinerData.NeedFilter())
                 {
                     results = (await FrameReportHtml.ApplyFilter(RefinerData, null, this.ALL_HTMLS));
                 }
@@ -175,7 +173,7 @@ namespace telrizo.FOMO.Core.ViewModels
         internal async void Insert(System.Collections.Generic.IEnumerable<FrameReportHtml> newItems)
         {
             ALL_HTMLS.InsertRange(0, newItems);
-            await LoadDatas(false, true);
+            await LoadDatas(false, false);
             if (OnInserted != null) this.OnInserted();
         }
         internal void Insert(System.Collections.Generic.List<DBFrameReport> dbItems)

@@ -8,6 +8,7 @@ using IBot.Data;
 using telrizo.FOMO.Core;
 using telrizo.FOMO.Core.DB;
 using telrizo.FOMO.Core.DTO;
+using telrizo.FOMO.Core.ViewModels;
 using Xunit;
 
 namespace FOMO.Tests.Flows
@@ -40,7 +41,7 @@ namespace FOMO.Tests.Flows
 		}
 
 		/// <summary>A report push; the app fetches at most once in 15 s, so it comes 16 s after any earlier one of the process.</summary>
-		static void PushReport(Commands app)
+		internal static void PushReport(Commands app)
 		{
 			app.Run("wait 16");
 			Assert.Equal("delivered", app.Run(ReportPush));
@@ -159,12 +160,11 @@ namespace FOMO.Tests.Flows
 		{
 			var app = AppSession.AtHome("bg-notify@fomo.example");
 			app.Run("nav Notify");
-			// Within 30 s of its own fetch the app hands out the fetched list again instead of new reports.
-			app.Run("wait 15");
 			Assert.True(Server.MakeFrameReport(DataType.M5));
 			var top = "text: M5 : " + DateTime.Now.ToString("HH: mm");
-			PushReport(app);
+			PushReport(app);   // within 30 s of the tab's own fetch: only the new report is inserted
 			Until(app, () => app.Run("screen").Contains(top));
+			Assert.Equal(DBCtx.Process(db => db.FrameReports.Count()), Sub_FrameSignalsVM.Singleton.ALL_HTMLS.Count);
 			Assert.Equal("(none)", app.Run("notifications"));
 			Assert.Empty(AndroidHost.Errors);
 		}

@@ -65,8 +65,8 @@ namespace FOMO.Tests.Flows
 			var code = AppSession.Server.FindUser(email).RefCode;
 			Assert.Contains("#txt_refcode \"" + code + "\"", settings);
 			app.Run("tap butt_share");
+			Assert.Contains("shared text/plain: " + code, app.Run("screen"));
 			app.Run("tap switch_mute");
-			Assert.Equal(code, AndroidHost.OutsideIntents.Last().GetStringExtra(Android.Content.Intent.ExtraText));
 			Assert.True(LocalStorage.Mute);
 
 			app.Start(Path.GetDirectoryName(Xamarin.Essentials.FileSystem.AppDataDirectory));   // the next start
@@ -78,12 +78,14 @@ namespace FOMO.Tests.Flows
 			Assert.StartsWith("== DebugView ==", app.Run("screen"));
 
 			app.Run("back");
-			app.Run("nav Notify");
-			Assert.NotEqual(0, DBCtx.Process(db => db.FrameReports.Count()));
+			ReportFlowTests.Report(IBot.Data.DataType.M5);
+			ReportFlowTests.Until(app, () => DBCtx.Process(db => db.FrameReports.Count()) > 0, "nav Notify", "nav Summary");
 			app.Run("nav Settings");
 			app.Run("tap butt_logout");
 			Assert.StartsWith("== LoginView ==", app.Run("screen"));
 			Assert.Equal(0, DBCtx.Process(db => db.FrameReports.Count() + db.SignalConfigs.Count() + db.RefinerSets.Count()));
+			app.Start(Path.GetDirectoryName(Xamarin.Essentials.FileSystem.AppDataDirectory));   // logged out for good
+			Assert.StartsWith("== LoginView ==", app.Run("screen"));
 		}
 
 		[Fact]
@@ -91,7 +93,9 @@ namespace FOMO.Tests.Flows
 		{
 			var app = AtCoin("ETH");
 			app.Run("nav Signals");
+			app.Run("nav Signals");   // the tab shown: nothing changes
 			var signals = app.Run("screen");
+			Assert.EndsWith("RelativeLayout (gone)", signals);   // the busy overlay is down
 			Assert.Contains("ETH/BTC", signals);
 			Assert.DoesNotContain("ADA/BTC", signals);   // only this coin's reports
 
@@ -105,6 +109,9 @@ namespace FOMO.Tests.Flows
 			app.Run("tap butt_done");
 			Assert.Contains("TextView \"ETH / USDT @ BITTREX\"", app.Run("screen"));
 			Assert.Contains("\"BITTREX:ETHUSDT\"", ((Android.Webkit.WebView)AndroidHost.Top.FindViewById(Resource.Id.webView)).Data);
+			foreach (var c in new[] { "tap butt_filter", "tap butt_bases", "back", "tap butt_done" })   // a cancelled pick keeps the base
+				app.Run(c);
+			Assert.Contains("TextView \"ETH / USDT @ BITTREX\"", app.Run("screen"));
 
 			app.Run("nav Calendar");
 			Assert.Matches("row 0: TextView \"Fork/Swap\"\n *row 1: TextView \"Exchange\"", app.Run("screen"));

@@ -128,7 +128,9 @@ namespace FOMO.Tests.Flows
 		{
 			var app = AppSession.NewApp();
 			Assert.Contains("#txt_error \"Wrong login information\"", Login(app, "nobody-" + Guid.NewGuid().ToString("N"), "x"));
-			Assert.Contains("#txt_error \"Login information is not complete <demo> <>\"", Login(app, "demo", ""));
+			var incomplete = Login(app, "demo", "");
+			Assert.Contains("#txt_error \"Login information is not complete <demo> <>\"", incomplete);
+			Assert.EndsWith("RelativeLayout (gone)", incomplete);   // the busy overlay is down again
 
 			// A paid user: the password login goes to Home (LoginVM), and so does the Google sign-in (LoginView).
 			var email = Register("secret12");

@@ -18,7 +18,7 @@ namespace FOMO.Tests.Flows
 	/// <summary>JOBS 5, 6, 11: the Summary and Notify tabs and the filter editor, behind the payment gate.</summary>
 	public class ReportFlowTests
 	{
-		static void Until(Commands app, Func<bool> done, params string[] each)
+		internal static void Until(Commands app, Func<bool> done, params string[] each)
 		{
 			for (int i = 0; i < 25 && !done(); i++)
 				foreach (var c in each.Append("wait 1")) app.Run(c);
@@ -38,7 +38,7 @@ namespace FOMO.Tests.Flows
 		static string[] Coins(string screen) => Regex.Matches(screen, "#txt_head \"  (\\w+) ").Select(m => m.Groups[1].Value).ToArray();
 
 		/// <summary>A frame report made now (the server's feed is read some seconds after its start).</summary>
-		static void Report(DataType type)
+		internal static void Report(DataType type)
 		{
 			for (int i = 0; !AppSession.Server.MakeFrameReport(type); i++)
 			{
@@ -60,6 +60,8 @@ namespace FOMO.Tests.Flows
 			var line = File.ReadLines(Path.Combine(AppSession.Server.DataDir, "feed.txt")).First(l => l.StartsWith("BTC/USDT/"));
 			var price = float.Parse(line.Split("M5;PRI:")[1].Split(' ')[0], CultureInfo.InvariantCulture).ToString();
 			Assert.Contains("#txt_m5pri \"" + price + "\"", app.Run("screen"));
+			app.Run("nav Summary");   // the tab shown: nothing changes
+			Assert.EndsWith("RelativeLayout (gone)", app.Run("screen"));
 
 			app.Run("tap hdr_abc");
 			var screen = app.Run("screen");
@@ -76,6 +78,9 @@ namespace FOMO.Tests.Flows
 			app.Run("row 1");
 			Assert.StartsWith("== CoinReportHomeView ==", screen = app.Run("screen"));
 			Assert.Contains("TextView \"" + desc.Last() + "\"", screen);
+			app.Run("back");
+			app.Run("row 2");                 // a signal row of that coin
+			Assert.Contains("TextView \"" + desc.Last() + "\"", app.Run("screen"));
 		}
 
 		[Fact]
@@ -105,17 +110,16 @@ namespace FOMO.Tests.Flows
 			app.Run("type txt_search bitrex.com");
 			Assert.DoesNotContain("binance.com", app.Run("screen"));
 			app.Run("row 0");
-			app.Run("type txt_search");
-			app.Run("tap butt_done");
-			app.Run("tap butt_bases");
-			app.Run("row 1");
-			app.Run("tap butt_done");
+			app.Run("tap butt_done");         // with the search still typed: the choices it hides are kept
+			foreach (var c in new[] { "tap butt_option", "press Save a new preset", "type txt_value mine", "tap butt_done",
+				"tap butt_bases", "row 1", "tap butt_done" })
+				app.Run(c);
 			var picked = app.Run("screen");
 			Assert.Contains("#butt_signals \"Daily strength; RSI oversold\"", picked);
 			Assert.Contains("#butt_exchs \"binance.com\"\n  Button #butt_bases \"BTC\"", picked);
 
-			foreach (var c in new[] { "tap butt_option", "press Save a new preset", "type txt_value mine", "tap butt_done",
-				"tap butt_option", "press Rename mine", "type txt_value ours", "tap butt_done" })
+			// The rename stores the bases picked after the save.
+			foreach (var c in new[] { "tap butt_option", "press Rename mine", "type txt_value ours", "tap butt_done" })
 				app.Run(c);
 			Assert.Contains("#butt_preset \"ours\"", app.Run("screen"));
 			app.Run("tap butt_preset");
@@ -123,7 +127,7 @@ namespace FOMO.Tests.Flows
 			Assert.Contains("#butt_signals \"ALL SIGNALS\"", app.Run("screen"));
 			app.Run("tap butt_preset");
 			app.Run("row 1");
-			Assert.Equal(picked.Replace("PRESETS...", "ours"), app.Run("screen"));
+			Assert.Equal(picked.Replace("\"mine\"", "\"ours\""), app.Run("screen"));
 
 			app.Run("tap butt_option");
 			app.Run("press Delete ours");
@@ -136,6 +140,16 @@ namespace FOMO.Tests.Flows
 			Until(app, () => !app.Run("screen").Contains("Price trend up"));
 			Assert.Equal(new[] { "ETH", "XRP" }, Coins(app.Run("screen")).OrderBy(c => c));
 			Assert.DoesNotMatch("USDT|btx", app.Run("screen"));
+
+			// Backing out of the editor keeps the filter; a preset saved on Summary is not offered on Notify.
+			foreach (var c in new[] { "tap butt_filter", "tap butt_signals", "tap chk_all", "tap butt_done", "tap butt_option",
+				"press Save a new preset", "type txt_value summary-only", "tap butt_done", "back", "tap butt_filter" })
+				app.Run(c);
+			Assert.Contains("#butt_signals \"Daily strength; RSI oversold\"", app.Run("screen"));
+			foreach (var c in new[] { "back", "nav Notify", "tap butt_filter", "tap butt_preset" })
+				app.Run(c);
+			Assert.Contains("No filter", app.Run("screen"));
+			Assert.DoesNotContain("summary-only", app.Run("screen"));
 			Sub_SummaryVM.RefinerData = null;
 		}
 
@@ -161,6 +175,22 @@ namespace FOMO.Tests.Flows
 			screen = app.Run("screen");
 			Assert.Contains("H1 : ", screen);
 			Assert.Equal(new[] { "ETH/BTC", "ETH/USDT" }, Regex.Matches(screen, "\\w+/\\w+").Select(m => m.Value).Distinct().OrderBy(p => p));
+
+			// A pushed report is inserted under the filter.
+			var shown = Sub_FrameSignalsVM.Singleton.ALL_HTMLS.Count;
+			Report(DataType.M5);
+			BackgroundFlowTests.PushReport(app);
+			Until(app, () => Sub_FrameSignalsVM.Singleton.ALL_HTMLS.Count > shown);
+			app.Run("wait 1");
+			Assert.DoesNotContain("M5 : ", app.Run("screen"));
+
+			// Widened back to all frames and markets, the H1 reports show their other markets again.
+			foreach (var c in new[] { "tap butt_filter", "tap butt_frames", "tap chk_all", "tap chk_all", "tap butt_done", "tap butt_markets",
+				"tap chk_all", "tap chk_all", "tap butt_done", "tap butt_done", "press No, just display result" })
+				app.Run(c);
+			Until(app, () => app.Run("screen").Contains("M5 : "));
+			var h1 = Regex.Split(app.Run("screen"), "(?=[MHD]\\d : )").Where(c => c.StartsWith("H1"));
+			Assert.Contains(h1.SelectMany(c => Regex.Matches(c, "\\w+/\\w+")), m => !m.Value.StartsWith("ETH/"));
 			Sub_FrameSignalsVM.RefinerData = null;
 		}
 

@@ -69,6 +69,9 @@ namespace telrizo.FOMO.Droid.Views
 
         async void StartLoadFragment(int tabId)
         {
+            // Reselecting the current tab does nothing.
+            if (lastId == tabId)
+                return;
             ViewModel.IsLoading = true;
             // Yielding lets the loading state render before the fragment is built on the UI
             // thread.
@@ -82,10 +85,6 @@ namespace telrizo.FOMO.Droid.Views
 
         void LoadFragment(int tabId)
         {
-            // Reselecting the current tab does nothing.
-            if (lastId == tabId)
-                return;
-
             lastId = tabId;
 
             cachedId = lastId;

@@ -88,15 +88,14 @@ namespace telrizo.FOMO.Droid.Views
 
         async void LoadFragment(int tabId)
         {
+            // A repeat tap on the same tab changes nothing.
+            if (lastId == tabId)
+                return;
+
             HomeVM.IsLoading = true;
 
             //needed to remove main thread blocking and update the GUI
             await Task.Delay(50);
-
-            // Checked after the delay, so a repeat tap on the same tab still sets IsLoading but
-            // loads nothing.
-            if (lastId == tabId)
-                return;
 
             lastId = tabId;
 
