@@ -21,7 +21,6 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using MvvmCross.Platforms.Android.Core;
 using telrizo.FOMO.Droid;
 
 namespace DroidHost
