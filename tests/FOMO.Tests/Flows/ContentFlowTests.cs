@@ -78,6 +78,12 @@ namespace FOMO.Tests.Flows
 			Assert.StartsWith("== DebugView ==", app.Run("screen"));
 
 			app.Run("back");
+			foreach (var c in new[] { "nav Summary", "tap butt_filter", "tap butt_option", "press Save a new preset",
+				"type txt_value A1", "tap butt_done", "tap butt_preset" })
+				app.Run(c);
+			Assert.Contains("\"A1\"", app.Run("screen"));
+			app.Run("back");
+			app.Run("tap butt_done");
 			ReportFlowTests.Report(IBot.Data.DataType.M5);
 			ReportFlowTests.Until(app, () => DBCtx.Process(db => db.FrameReports.Count()) > 0, "nav Notify", "nav Summary");
 			app.Run("nav Settings");
@@ -86,6 +92,16 @@ namespace FOMO.Tests.Flows
 			Assert.Equal(0, DBCtx.Process(db => db.FrameReports.Count() + db.SignalConfigs.Count() + db.RefinerSets.Count()));
 			app.Start(Path.GetDirectoryName(Xamarin.Essentials.FileSystem.AppDataDirectory));   // logged out for good
 			Assert.StartsWith("== LoginView ==", app.Run("screen"));
+
+			// The next user on this phone is offered none of the presets of the user who logged out.
+			var next = NewEmail();
+			app.Run("tap butt_google");
+			app.Run("signin " + next);
+			Assert.StartsWith("== PaymentGateView ==", app.Run("screen"));
+			Assert.True(AppSession.Server.MarkPaid(next));
+			foreach (var c in new[] { "tap butt_check", "nav Summary", "tap butt_filter", "tap butt_preset" })
+				app.Run(c);
+			Assert.DoesNotContain("\"A1\"", app.Run("screen"));
 		}
 
 		[Fact]
