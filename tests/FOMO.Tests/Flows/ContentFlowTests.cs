@@ -82,7 +82,7 @@ namespace FOMO.Tests.Flows
 				"type txt_value A1", "tap butt_done", "tap butt_preset" })
 				app.Run(c);
 			Assert.Contains("\"A1\"", app.Run("screen"));
-			app.Run("back");
+			app.Run("row 0");   // No filter, so the tab holds no preset past this test
 			app.Run("tap butt_done");
 			ReportFlowTests.Report(IBot.Data.DataType.M5);
 			ReportFlowTests.Until(app, () => DBCtx.Process(db => db.FrameReports.Count()) > 0, "nav Notify", "nav Summary");
