@@ -94,12 +94,8 @@ namespace FOMO.Tests.Flows
 			Assert.StartsWith("== LoginView ==", app.Run("screen"));
 
 			// The next user on this phone is offered none of the presets of the user who logged out.
-			var next = NewEmail();
-			app.Run("tap butt_google");
-			app.Run("signin " + next);
-			Assert.StartsWith("== PaymentGateView ==", app.Run("screen"));
-			Assert.True(AppSession.Server.MarkPaid(next));
-			foreach (var c in new[] { "tap butt_check", "nav Summary", "tap butt_filter", "tap butt_preset" })
+			AppSession.AtHome(NewEmail(), app);
+			foreach (var c in new[] { "nav Summary", "tap butt_filter", "tap butt_preset" })
 				app.Run(c);
 			Assert.DoesNotContain("\"A1\"", app.Run("screen"));
 		}

@@ -28,10 +28,10 @@ namespace FOMO.Tests.Host
 
 		public static Commands NewApp() => NewApp(out _);
 
-		/// <summary>Signs a new user in with Google; they reach the payment gate unpaid.</summary>
-		public static Commands AtPaymentGate(string email)
+		/// <summary>Signs a new user in with Google, on a new app or on the login screen of <paramref name="app"/>; they reach the payment gate unpaid.</summary>
+		public static Commands AtPaymentGate(string email, Commands app = null)
 		{
-			var app = NewApp();
+			app ??= NewApp();
 			app.Run("tap butt_google");
 			app.Run("signin " + email);
 			Assert.StartsWith("== PaymentGateView ==", app.Run("screen"));
@@ -39,9 +39,9 @@ namespace FOMO.Tests.Host
 		}
 
 		/// <summary>Behind the payment gate: the test's own call marks the new user paid, and checking the status opens Home.</summary>
-		public static Commands AtHome(string email)
+		public static Commands AtHome(string email, Commands app = null)
 		{
-			var app = AtPaymentGate(email);
+			app = AtPaymentGate(email, app);
 			Assert.True(Server.MarkPaid(email));
 			app.Run("tap butt_check");
 			Assert.StartsWith("== HomeView ==", app.Run("screen"));
