@@ -156,7 +156,7 @@ namespace telrizo.FOMO.Core
 
         /// <summary>
         /// Logout wipes the five local tables, clears the cached refiner data held by the view
-        /// models and the preset cache, resets the stored credential, user ID, username, last bot report time and mute flag, then navigates
+        /// models, their picked presets and the preset cache, resets the stored credential, user ID, username, last bot report time and mute flag, then navigates
         /// to login. The counts before and after the wipe are only shown in debug mode.
         /// </summary>
         public static void SLogOut()
@@ -195,6 +195,8 @@ namespace telrizo.FOMO.Core
             });
             Sub_SummaryVM.RefinerData = null;
             Sub_FrameSignalsVM.RefinerData = null;
+            Sub_SummaryVM.DBRefiner = null;
+            Sub_FrameSignalsVM.DBRefiner = null;
             Sub_SingleCoin_SignalsVM.Refiner = null;
             RefinerOperators.ResetCache();
             LocalStorage.CredentialID = "";

@@ -160,11 +160,18 @@ namespace FOMO.Tests.Flows
 		{
 			var app = AppSession.AtHome("bg-notify@fomo.example");
 			app.Run("nav Notify");
+			Until(app, () => Sub_FrameSignalsVM.Singleton?.ParentVM.IsLoadingMini == false);   // the tab's own fetch is done
+			var tab = Sub_FrameSignalsVM.Singleton;
+			var shown = tab.ALL_HTMLS.ToList();
 			Assert.True(Server.MakeFrameReport(DataType.M5));
-			var top = "text: M5 : " + DateTime.Now.ToString("HH: mm");
-			PushReport(app);   // within 30 s of the tab's own fetch: only the new report is inserted
-			Until(app, () => app.Run("screen").Contains(top));
-			Assert.Equal(DBCtx.Process(db => db.FrameReports.Count()), Sub_FrameSignalsVM.Singleton.ALL_HTMLS.Count);
+			PushReport(app);   // within 30 s of the tab's own fetch: only the new reports are inserted
+			Until(app, () => tab.ALL_HTMLS.Count > shown.Count);
+			var top = tab.ALL_HTMLS[0];
+			Until(app, () => app.Run("screen").Contains("text: " + top.dataType + " : " + top.dataTime));
+			// Reports the server made meanwhile come with the pushed one; all stand above the reports shown before, each once.
+			var added = tab.ALL_HTMLS.Count - shown.Count;
+			Assert.True(tab.ALL_HTMLS.Skip(added).SequenceEqual(shown), "the reports shown before are not below the new ones");
+			Assert.Equal(DBCtx.Process(db => db.FrameReports.Count()), tab.ALL_HTMLS.Count);
 			Assert.Equal("(none)", app.Run("notifications"));
 			Assert.Empty(AndroidHost.Errors);
 		}

@@ -79,11 +79,10 @@ namespace FOMO.Tests.Flows
 
 			app.Run("back");
 			foreach (var c in new[] { "nav Summary", "tap butt_filter", "tap butt_option", "press Save a new preset",
-				"type txt_value A1", "tap butt_done", "tap butt_preset" })
+				"type txt_value A1", "tap butt_done" })
 				app.Run(c);
-			Assert.Contains("\"A1\"", app.Run("screen"));
-			app.Run("row 0");   // No filter, so the tab holds no preset past this test
-			app.Run("tap butt_done");
+			Assert.Contains("#butt_preset \"A1\"", app.Run("screen"));
+			app.Run("tap butt_done");   // A1 stays picked on the Summary tab
 			ReportFlowTests.Report(IBot.Data.DataType.M5);
 			ReportFlowTests.Until(app, () => DBCtx.Process(db => db.FrameReports.Count()) > 0, "nav Notify", "nav Summary");
 			app.Run("nav Settings");
@@ -93,10 +92,12 @@ namespace FOMO.Tests.Flows
 			app.Start(Path.GetDirectoryName(Xamarin.Essentials.FileSystem.AppDataDirectory));   // logged out for good
 			Assert.StartsWith("== LoginView ==", app.Run("screen"));
 
-			// The next user on this phone is offered none of the presets of the user who logged out.
+			// The next user on this phone is offered none of the presets of the user who logged out, nor the one picked.
 			AppSession.AtHome(NewEmail(), app);
-			foreach (var c in new[] { "nav Summary", "tap butt_filter", "tap butt_preset" })
-				app.Run(c);
+			app.Run("nav Summary");
+			app.Run("tap butt_filter");
+			Assert.DoesNotContain("\"A1\"", app.Run("screen"));
+			app.Run("tap butt_preset");
 			Assert.DoesNotContain("\"A1\"", app.Run("screen"));
 		}
 
