@@ -155,10 +155,10 @@ namespace IBot
                 _TryExtract(type.ToString(), out Period period, out int interval);
 
                 DateTime sessionStart = Candle.GetOpenTime(DateTime.UtcNow, period, interval);
-                // The "now" feed never finishes a session. For the other feeds, the session counts
-                // as finished only if every market's report time is at or after the current
-                // session start.
-                bool isNowFinished = type != DataType.now;
+                // The "now" feed never finishes a session, nor does a feed that gave no markets. For
+                // the other feeds, the session counts as finished only if every market's report
+                // time is at or after the current session start.
+                bool isNowFinished = type != DataType.now && dummy.Count > 0;
 
                 foreach (KeyValuePair<Market, TELTATIX.Data> kvp in dummy)
                 {
@@ -205,7 +205,7 @@ namespace IBot
                 }
 
                 // Updated markets get every filter for this feed tested against the fresh record.
-                // Other markets re-test only the time filters and raise MarketUpdated.
+                // Other markets re-test only the time filters. Every market raises MarketUpdated.
                 foreach (Market market in allKeys)
                 {
                     if (updated.Contains(market))
@@ -214,6 +214,8 @@ namespace IBot
                         {
                             _UpdateFilters(type, market, dummy[market], allFilters);
                         }
+
+                        _Events.Enqueue(new MarketUpdatedEventArgs(type, market, dummy[market]));
                     }
                     else
                     {
@@ -554,7 +556,9 @@ namespace IBot
                 }
             }
 
-            object[] dummy = _ExtractedInfos[info];
+            object[] dummy;
+            lock (_ExtractedInfos)
+                dummy = _ExtractedInfos[info];
 
             if (dummy == null)
             {

@@ -2,6 +2,7 @@ using System;
 using Autofac;
 using Autofac.Core;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace PelneVan.Core;
 public static class DI
@@ -9,11 +10,11 @@ public static class DI
     private static ILifetimeScope _rootScope = null;
     private static bool started = false;
 
+    [MethodImpl(MethodImplOptions.Synchronized)]
     public static void Start()
     {
-        // The flag is set before building, so later Resolve calls never rebuild; a second Start
-        // returns once the root scope exists.
-        started = true;
+        // Start runs one caller at a time and the flag is set once the root scope is built, so
+        // Resolve never sees the flag without a scope, and a failed build is tried again.
         if (_rootScope != null)
         {
             return;
@@ -28,10 +29,13 @@ public static class DI
           .SingleInstance();
 
         _rootScope = rootContainerBuilder.Build();
+        started = true;
     }
     public static void Stop()
     {
-        _rootScope.Dispose();
+        _rootScope?.Dispose();
+        _rootScope = null;
+        started = false;
     }
     /// <summary>
     /// Starts the container lazily on first use, so callers need not call Start.

@@ -32,13 +32,12 @@ public static class Ext
     }
 
     /// <summary>
-    /// Compares with ==, which for object is reference equality, so boxed values such as equal ints
-    /// never match.
+    /// Compares with object.Equals, so boxed values such as equal ints match.
     /// </summary>
     public static bool IsAny(this object subject, params object[] others)
     {
         foreach (var o in others)
-            if (subject == o)
+            if (Equals(subject, o))
                 return true;
         return false;
     }
@@ -49,7 +48,7 @@ public static class Ext
     public static bool IsAll(this object subject, params object[] others)
     {
         foreach (var o in others)
-            if (subject != o)
+            if (!Equals(subject, o))
                 return false;
         return true;
     }
@@ -60,7 +59,7 @@ public static class Ext
     public static bool IsNotThese(this object subject, params object[] others)
     {
         foreach (var o in others)
-            if (subject == o)
+            if (Equals(subject, o))
                 return false;
         return true;
     }

@@ -2,6 +2,7 @@ using System;
 using Autofac;
 using Autofac.Core;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Linq;
 using PelneVan.Core;
 
@@ -17,12 +18,12 @@ namespace telrizo.FOMO.Core
         static ILifetimeScope _rootScope;
         static bool started = false;
         /// <summary>
-        /// Runs once: later calls return early. Only assemblies already loaded at this point are
-        /// scanned.
+        /// Runs once, one caller at a time: later calls return early. The flag is set once the
+        /// container is built. Only assemblies already loaded at this point are scanned.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void Start()
         {
-            started = true;
             if (_rootScope != null)
                 return;
 
@@ -36,11 +37,14 @@ namespace telrizo.FOMO.Core
                 .SingleInstance();
 
             _rootScope = builder.Build();
+            started = true;
         }
         public static void Stop()
         {
 
-            _rootScope.Dispose();
+            _rootScope?.Dispose();
+            _rootScope = null;
+            started = false;
         }
         public static bool ActuallyStarted => _rootScope != null;
 

@@ -27,6 +27,7 @@ namespace FOMO.Tests.Bot
         static readonly Market Eth = Market.Parse("ETH/BTC/BINANCE.COM"), Ltc = Market.Parse("LTC/BTC/BINANCE.COM");
         static readonly object _Lock = new object();
         static Filter _Filter;
+        static readonly ConcurrentDictionary<string, int> _Hits = new ConcurrentDictionary<string, int>();
 
         // Serves now.txt on loopback (data time = request time; the XRP line has no frames; other
         // feeds 404), starts Operator on it once per process and waits until the filter has points.
@@ -48,6 +49,7 @@ namespace FOMO.Tests.Bot
                         while (true)
                         {
                             var ctx = listener.GetContext();
+                            _Hits.AddOrUpdate(ctx.Request.Url.AbsolutePath, 1, (k, v) => v + 1);
                             long t = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
                             ctx.Response.StatusCode = ctx.Request.Url.AbsolutePath == "/now.txt" ? 200 : 404;
                             var body = Encoding.UTF8.GetBytes(ctx.Response.StatusCode != 200 ? "" :
@@ -79,6 +81,23 @@ namespace FOMO.Tests.Bot
             Assert.Equal("2U", Operator.Get(DataType.now, Eth)["H1"]["SUD"]);
             // a line with no frames neither stops the pull nor is dropped
             Assert.Equal(new[] { "ETH", "LTC", "XRP" }, Operator.Map(DataType.now).Select(m => m.Coin).OrderBy(c => c));
+        }
+
+        [Fact]
+        public void Each_pull_raises_MarketUpdated_and_a_feed_that_fails_is_pulled_again()
+        {
+            Started();
+            var seen = new ConcurrentDictionary<Market, TELTATIX.Data>();
+            Action<MarketUpdatedEventArgs> onUpdated = e => seen[e.Market] = e.Data;
+            Operator.MarketUpdated += onUpdated;
+            int m5 = _Hits.GetValueOrDefault("/M5.txt");
+            // the now feed's data time moves every second, so each pull brings updated markets
+            for (int i = 0; i < 50 && !(seen.ContainsKey(Eth) && _Hits.GetValueOrDefault("/M5.txt") > m5 + 1); i++)
+                Thread.Sleep(100);
+            Operator.MarketUpdated -= onUpdated;
+            Assert.Equal("2U", seen[Eth]["H1"]["SUD"]);
+            // the M5 feed answers 404: it is no finished session, so it is asked again each PullInterval
+            Assert.True(_Hits.GetValueOrDefault("/M5.txt") > m5 + 1);
         }
 
         [Fact]

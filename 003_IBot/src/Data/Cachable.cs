@@ -135,8 +135,8 @@ namespace IBot.Data
                 if (cachable._Reference.TryGetTarget(out var data)) // reference is alive
                     return data;
                 data = cachable.GenerateData();
-                // Target is set before reading the cache, so on a failed restore the fresh default
-                // payload is still used.
+                // Target is set before reading the cache; a failed restore is replaced by a fresh
+                // default payload.
                 cachable._Reference.SetTarget(data);
                 if (Operator.CacheProvider.TryRetrive(cachable.Identifier, out var bs))
                 {
@@ -152,6 +152,8 @@ namespace IBot.Data
                     }
                     catch (Exception)
                     {
+                        data = cachable.GenerateData();
+                        cachable._Reference.SetTarget(data);
                     }
                 }
                 return data;
@@ -168,16 +170,21 @@ namespace IBot.Data
         /// </summary>
         public void KeepAlive(Action action)
         {
-            var _ = Data;
+            var data = Data;
             action?.Invoke();
+            GC.KeepAlive(data);
         }
 
         public D KeepAlive<D>(Func<D> action)
         {
-            var _ = Data;
-            if (action != null)
-                return action();
-            return default;
+            var data = Data;
+            try
+            {
+                if (action != null)
+                    return action();
+                return default;
+            }
+            finally { GC.KeepAlive(data); }
         }
     }
 }

@@ -58,14 +58,14 @@ namespace telrizo.DTO
             DateTime tmp;
             switch (period)
             {
-                // Minute buckets restart at midnight, so a bucket that would cross the hour is cut
-                // back to the top of that hour; e.g. 7-minute buckets opening at 10:56 close at
-                // 11:00, not 11:03.
+                // Minute buckets restart at midnight, so only a bucket that would cross the day is cut
+                // back to midnight; e.g. 7-minute buckets opening at 23:55 close at 00:00, not
+                // 00:02.
                 case Period.M:
                     tmp = open.AddMinutes(interval);
-                    if (tmp.Hour == open.Hour)
+                    if (tmp.Day == open.Day)
                         return tmp;
-                    return tmp.AddMinutes(-tmp.Minute);
+                    return tmp.Date;
                 // Hour buckets restart at midnight; e.g. 5-hour buckets opening at 20:00 close at
                 // 00:00 the next day instead of 01:00.
                 case Period.H:

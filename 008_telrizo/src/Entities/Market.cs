@@ -560,10 +560,9 @@ namespace telrizo.Entities
 			{
 				var baseCurrency = Currency._GetOrCreate(exchange, new CurrencyInfo { ShortName = vMarket.BaseCurrencyShort, LongName = vMarket.BaseCurrencyLong });
 				var marketCurrency = Currency._GetOrCreate(exchange, new CurrencyInfo { ShortName = vMarket.MarketCurrencyShort, LongName = vMarket.MarketCurrencyLong });
-				// Return, not continue: one unusable entry stops loading of the rest of that
-				// exchange's list.
+				// An unusable entry is skipped; the rest of that exchange's list still loads.
 				if (baseCurrency == null || marketCurrency == null || string.IsNullOrEmpty(vMarket.MarketName))
-					return;
+					continue;
 
 				//
 				// update our absolute database _ID2Market

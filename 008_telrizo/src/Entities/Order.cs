@@ -132,7 +132,10 @@ namespace telrizo.Entities
 				info.Quantity = (fraction)(from == market.BaseCurrency ? Math.Round((decimal)(amount * rate), 8) : Math.Round((decimal)amount, 8));
 				info.QuantityRemaining = info.Quantity;
 				info.Price = (from == market.BaseCurrency ? decimal.One / rate : rate);
-				_Update(account, market, account._GetOrder(info));
+				// Registered even while the exchange does not list the order yet; the computed
+				// quantity and price are kept over what a fresh record reports.
+				_Update(account, market, account._GetOrder(info) ?? info);
+				_Update(account, market, new OrderInfo { Identifier = info.Identifier, Quantity = info.Quantity, QuantityRemaining = info.QuantityRemaining, Price = info.Price });
 
 				// Read back from the registry so the caller gets the shared instance.
 				return Get(account.Exchange, info.Identifier);

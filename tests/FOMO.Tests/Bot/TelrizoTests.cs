@@ -10,11 +10,11 @@ namespace FOMO.Tests.Bot
 {
     public class TelrizoTests
     {
-        // the caller's exchange adapter: one ETH/BTC market, a fixed book and ticker
+        // the caller's exchange adapter: one ETH/BTC market after an unusable entry, a fixed book and ticker
         class TestExchange : Exchange
         {
             public TestExchange(string name) : base(name) { }
-            protected override MarketInfo[] _Markets => new[] { new MarketInfo { MarketCurrencyShort = "ETH", BaseCurrencyShort = "BTC", MarketName = "BTC-ETH", MinBaseCurrencyTradingSize = 0.001m, MinMarketCurrencyTradingSize = 3m, IsActive = true } };
+            protected override MarketInfo[] _Markets => new[] { new MarketInfo { MarketCurrencyShort = "XRP", BaseCurrencyShort = "BTC", MarketName = "" }, new MarketInfo { MarketCurrencyShort = "ETH", BaseCurrencyShort = "BTC", MarketName = "BTC-ETH", MinBaseCurrencyTradingSize = 0.001m, MinMarketCurrencyTradingSize = 3m, IsActive = true } };
             protected override OrderBook _GetOrderBook(Market market) => new OrderBook
             {
                 Buy = new[] { new OrderBookRecord { Quantity = 2m, Price = 0.05m }, new OrderBookRecord { Quantity = 5m, Price = 0.0495m } },
@@ -27,15 +27,18 @@ namespace FOMO.Tests.Bot
         {
             public Dictionary<string, OrderInfo> Orders = new Dictionary<string, OrderInfo>();
             public (decimal Quantity, decimal Rate) Placed;
+            public bool Listed = true;
             public TestAccount(Exchange exchange) : base(exchange) { }
-            protected override OrderInfo _GetOrder(OrderInfo info) => Orders.TryGetValue(info.Identifier, out var o) ? o : null;
+            protected override OrderInfo _GetOrder(OrderInfo info) => Listed && Orders.TryGetValue(info.Identifier, out var o) ? o : null;
             protected override OrderInfo _Buy(Market market, decimal quantity, decimal rate) => _Open(OrderType.Buy, quantity, rate);
             protected override OrderInfo _Sell(Market market, decimal quantity, decimal rate) => _Open(OrderType.Sell, quantity, rate);
             protected override bool _Cancel(Order order) { Orders[order.Identifier].IsOpen = false; return true; }
             OrderInfo _Open(OrderType type, decimal quantity, decimal rate)
             {
                 Placed = (quantity, rate);
-                return Orders["T" + Orders.Count] = new OrderInfo { Identifier = "T" + Orders.Count, Type = type, Quantity = quantity, QuantityRemaining = quantity, Price = rate, IsOpen = true };
+                // the exchange keeps its own record (in market units); the answer is another object
+                Orders["T" + Orders.Count] = new OrderInfo { Identifier = "T" + Orders.Count, Type = type, Quantity = quantity, QuantityRemaining = quantity, Price = rate, IsOpen = true };
+                return new OrderInfo { Identifier = "T" + (Orders.Count - 1), Type = type, IsOpen = true };
             }
         }
 
@@ -55,8 +58,10 @@ namespace FOMO.Tests.Bot
         [InlineData(Period.H, 4, "2024-03-05 10:37", "2024-03-05 08:00", "2024-03-05 12:00")]
         [InlineData(Period.D, 1, "2024-03-05 10:37", "2024-03-05 00:00", "2024-03-06 00:00")]
         [InlineData(Period.W, 1, "2024-03-06 10:37", "2024-03-04 00:00", "2024-03-11 00:00")]
-        // buckets that would cross the hour / day are cut back to it
-        [InlineData(Period.M, 7, "2024-03-05 10:58", "2024-03-05 10:58", "2024-03-05 11:00")]
+        // minute buckets count from midnight: one crosses the hour, and only the day's end cuts it
+        [InlineData(Period.M, 7, "2024-03-05 10:58", "2024-03-05 10:58", "2024-03-05 11:05")]
+        [InlineData(Period.M, 7, "2024-03-05 23:58", "2024-03-05 23:55", "2024-03-06 00:00")]
+        // hour buckets that would cross the day are cut back to it
         [InlineData(Period.H, 5, "2024-03-05 21:30", "2024-03-05 20:00", "2024-03-06 00:00")]
         // before the year's first Monday: counted from last year's first Monday
         [InlineData(Period.W, 1, "2023-01-01 12:00", "2022-12-26 00:00", "2023-01-02 00:00")]
@@ -129,6 +134,12 @@ namespace FOMO.Tests.Bot
             order.Update();
             Assert.False(order.IsOpen);
 
+            // an order the exchange does not list yet is still registered, with its quantity and price
+            account.Listed = false;
+            var pending = Order.Create(account, market, market.MarketCurrency, market.BaseCurrency, 2m, 0.07m);
+            Assert.Same(pending, Order.Get(market.Exchange, pending.Identifier));
+            Assert.Equal((2m, 0.07m), ((decimal)pending.Quantity, (decimal)pending.Price));
+
             var foreign = new TestAccount(new TestExchange("TEX-FOREIGN"));
             Assert.Null(Order.Create(foreign, market, market.MarketCurrency, market.BaseCurrency, 1m, 1m));
         }
@@ -142,7 +153,7 @@ namespace FOMO.Tests.Bot
             var buy = Order.Create(account, market, market.BaseCurrency, market.MarketCurrency, 1m, 3m);
             Assert.Equal((3.00000003m, 0.33333333m), account.Placed);
             Assert.Equal(OrderType.Buy, buy.Type);
-            Assert.Equal(1m, (decimal)buy.Quantity);
+            Assert.Equal(1m, (decimal)buy.Quantity); // in the from currency, not the exchange's 3.00000003 ETH
             Order.Create(account, market, market.MarketCurrency, market.BaseCurrency, 1.123456789m, 2.123456789m);
             Assert.Equal((1.12345679m, 2.12345679m), account.Placed);
         }

@@ -28,6 +28,15 @@ namespace FOMO.Tests.Lib
             Assert.Equal(json, await content.ReadAsStringAsync());
         }
 
+        [Fact]
+        public void Ext_IsAny_IsAll_IsNotThese_compare_values()
+        {
+            Assert.True(ClientPlatforms.Mob_Adr.IsAny(ClientPlatforms.Web, ClientPlatforms.Mob_Adr));
+            Assert.False(5.IsAny(4, 6));
+            Assert.True(7.IsAll(7, 7) && !7.IsAll(7, 8));
+            Assert.False(new string('a', 2).IsNotThese("b", "aa"));
+        }
+
         [Theory]
         [InlineData("", 5)]
         [InlineData("a", 5)]
