@@ -420,11 +420,12 @@ namespace telrizo.FOMO.Core
         public static async Task<List<DBFrameReport>> _GET_REPORTS(bool newOnly, bool debug = false)
         {
 
-            // When offline with nothing in memory, stored reports stand in for the network. If the
-            // memory list is not empty, the code goes on to the throttle and request below.
-            if ((!CoreApp.HasNetwork()) && TodaysReports.Count == 0)
+            // When offline, stored reports stand in for the network if nothing is in memory; else
+            // the memory list is kept, and a caller asking for new reports only gets none.
+            if (!CoreApp.HasNetwork())
             {
-                return ReadReportsFromDb();
+                if (TodaysReports.Count == 0) return ReadReportsFromDb();
+                return newOnly ? new List<DBFrameReport>() : TodaysReports;
             }
             // For 30 seconds after a store, the cached list is returned to callers not asking for new reports only.
             if (!newOnly && lastPullFrameReports != default(DateTime))
@@ -560,7 +561,7 @@ namespace telrizo.FOMO.Core
             baseCs = new HashSet<string>(baseCs.Select(p => p.ToUpper()));
             exchs = new HashSet<string>(exchs.Select(p => p.ToUpper()));
             var report = _PULL_REPORT_(firstPull, LocalStorage.StoredUserID).Result;
-            if (report == null)
+            if (report?.Summary?.Data == null)
             {
                 CoreApp.DoToast("can't get report");
                 return new List<UICoinReportDetailed>();

@@ -97,16 +97,20 @@ namespace telrizo.FOMO.Core
             }
             return ret;
         }
-        public static async void CompleteUser(UserCompletionData data)
+        public static async Task CompleteUser(UserCompletionData data)
         {
             if (string.IsNullOrEmpty(data.Username) && string.IsNullOrEmpty(data.Email)) return;
 
-            using (HttpClient client = new HttpClient())
+            try
             {
-                string apiEndpoint = "/users/complete";
+                using (HttpClient client = new HttpClient())
+                {
+                    string apiEndpoint = "/users/complete";
 
-                await client.PostAsync(ConfigRepo.CENTRAL_HTTP_ENDPOINT + apiEndpoint, data.ToHttpStringContent());
+                    await client.PostAsync(ConfigRepo.CENTRAL_HTTP_ENDPOINT + apiEndpoint, data.ToHttpStringContent());
+                }
             }
+            catch (Exception ex) { CoreApp.doCatch(ex); }
         }
 
 

@@ -71,13 +71,15 @@ namespace telrizo.FOMO.Core
         }
 
         /// <summary>
-        /// Replaces the cache when the server replies; callers already hold the previous list.
+        /// Merges the server's reply into the database and clears the cache, so the next read
+        /// reloads the enabled sets, local ones included; callers already hold the previous list.
         /// </summary>
         static async void PullCacheInBackground()
         {
             _cache = await BackEndServices.GetRefinerSets();
             _lastGet = DateTime.Now;
             StoreCacheIntoDB();
+            _cache = null;
         }
 
         /// <summary>

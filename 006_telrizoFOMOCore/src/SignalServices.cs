@@ -26,7 +26,7 @@ namespace telrizo.FOMO.Core
 
                 try
                 {
-                    hintDic = _lastGotHints.ToDictionary(p => p.ID, p => p);
+                    hintDic = _lastGotHints.GroupBy(p => p.ID).ToDictionary(g => g.Key, g => g.Last());
                 }
                 catch (Exception exc)
                 {
@@ -60,7 +60,7 @@ namespace telrizo.FOMO.Core
 
                         LastGetHintsTime = DateTime.Now;
 
-                        LastGotHints = JsonConvert.DeserializeObject<APIResponseData<HintData[]>>(wrspContent).Data;
+                        LastGotHints = JsonConvert.DeserializeObject<APIResponseData<HintData[]>>(wrspContent).Data ?? new HintData[0];
                     }
                 }
                 catch (Exception exc)

@@ -110,13 +110,17 @@ namespace Android.Content.Res
 		{
 			var path = Path.Combine(AndroidHost.AssetDir, fileName);
 			if (!File.Exists(path)) throw new FileNotFoundException(fileName);
-			return new AssetFileDescriptor { FileDescriptor = new Java.IO.FileDescriptor { Path = path } };
+			return new AssetFileDescriptor { FileDescriptor = new Java.IO.FileDescriptor { Path = path }, Length = new FileInfo(path).Length };
 		}
 	}
 
 	public class AssetFileDescriptor : Java.Lang.Object
 	{
 		public Java.IO.FileDescriptor FileDescriptor { get; internal set; }
+		/// <summary>Each asset is a file of its own here, so it starts at 0.</summary>
+		public long StartOffset { get; internal set; }
+		public long Length { get; internal set; }
+		public void Close() { }
 	}
 }
 
@@ -190,8 +194,11 @@ namespace Android.Media
 	{
 		string source;
 		public event EventHandler Prepared;
+		/// <summary>Nothing plays here, so playback never completes.</summary>
+		public event EventHandler Completion;
 		public bool IsPlaying { get; private set; }
-		public void SetDataSource(Java.IO.FileDescriptor fd) { source = fd.Path; }
+		public void SetDataSource(Java.IO.FileDescriptor fd, long offset, long length) { source = fd.Path; }
+		public void Release() => IsPlaying = false;
 		public void Prepare()
 		{
 			if (source == null) throw new InvalidOperationException("no data source");

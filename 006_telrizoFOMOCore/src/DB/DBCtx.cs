@@ -35,10 +35,10 @@ namespace telrizo.FOMO.Core.DB
 	/// </summary>
 	public class DBEditorSignal : BaseDBModel<DBEditorSignal>
 	{
-		[Column(TypeName = "int")]
+		[Column(TypeName = "datetime2(7)")]
 		public DateTime CreatedOn { get; set; }
 
-		[Column(TypeName = "datetime2(7)")]
+		[Column(TypeName = "nvarchar(10)")]
 		public string CoinName { get; set; }
 
 		[Column(TypeName = "nvarchar(10)")]
@@ -177,8 +177,8 @@ namespace telrizo.FOMO.Core.DB
 
 		public override string ToString()
 		{
-			// "hh" is a 12-hour clock with no AM/PM, so 14:05 local time shows as "02:05".
-			return string.Format("{0} : {1}", DataTime.ToLocalTime().ToString("hh:mm"), (IBot.Data.DataType)DataType);
+			// A 24-hour clock, so 14:05 local time shows as "14:05".
+			return string.Format("{0} : {1}", DataTime.ToLocalTime().ToString("HH:mm"), (IBot.Data.DataType)DataType);
 		}
 	}
 

@@ -10,14 +10,14 @@ namespace telrizo.FOMO.Core.Helpers
         {
             return (int)Math.Floor(minute / 2);
         }
-        public static string Create_OAuthSecret()
+        public static string Create_OAuthSecret(int windowsBack = 0)
         {
-            var tm = DateTime.Now;
+            var tm = DateTime.UtcNow.AddMinutes(-2 * windowsBack);
             return Cryptor.ToBase64(string.Join("-", tm.Year, tm.Month, tm.Day, tm.Hour, MinuteGrouper(tm.Minute)));
         }
         public static bool Check_OAuthSecret(string secret)
         {
-            return secret == Create_OAuthSecret();
+            return secret == Create_OAuthSecret() || secret == Create_OAuthSecret(1);
         }
     }
 }

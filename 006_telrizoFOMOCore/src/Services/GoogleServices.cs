@@ -11,7 +11,7 @@ namespace telrizo.FOMO.Core.Services
     {
         public async Task<string> GetEmailAsync(string tokenType, string accessToken)
         {
-            var httpClient = new HttpClient
+            using var httpClient = new HttpClient
             {
                 DefaultRequestHeaders =
                 {

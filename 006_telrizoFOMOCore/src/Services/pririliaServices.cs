@@ -39,7 +39,10 @@ namespace telrizo.FOMO.Core.Services
                     {
                         rs = JsonConvert.DeserializeObject<List<YTVideoData>>(response.Content.ReadAsStringAsync().Result);
                         if (rs?.Count > 0)
+                        {
                             StoreVideos(rs);
+                            LocalStorage.LastGetVideos = DateTime.Now;
+                        }
                     }
                     return;
                 }

@@ -32,7 +32,7 @@ namespace telrizo.FOMO.Core.UIModels
     public FrameReportHtml(FrameReportData frd)
     {
       dataType = frd.DataType.ToString();
-      dataTime = frd.DataTime.ToLocalTime().ToString("HH: mm");
+      dataTime = frd.DataTime.ToLocalTime().ToString("HH:mm");
       reportTime = frd.ReportTime.ToLocalTime().ToString("HH:mm");
 
       // The keys are built from the formatted time text, so two frames with the same minute
@@ -92,7 +92,7 @@ namespace telrizo.FOMO.Core.UIModels
       var hsBot = new HashSet<string>(refiner.Bots.Where(p => p.Checked).Select(p => p.Title));
       // Exchange titles are converted to codes so they compare with ExchangeHtml.exch, which is
       // also a code, on the lowercase side.
-      var hsExch = new HashSet<string>(refiner.Exchs.Where(p => p.Checked).Select(p => p.Title.ToExchangeCode()));
+      var hsExch = new HashSet<string>(refiner.Exchs.Where(p => p.Checked).Select(p => p.Title.ToExchangeCode().ToLower()));
 
       // Frame
       IEnumerable<FrameReportHtml> fil_frames = null;

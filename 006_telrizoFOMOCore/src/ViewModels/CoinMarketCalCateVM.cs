@@ -32,7 +32,7 @@ namespace telrizo.FOMO.Core.ViewModels
         async void LoadDatas(UICoinMarketCalCate cate)
         {
             IsLoading = true;
-            Collection = cate.GetEvents();
+            Collection = cate?.GetEvents() ?? new CMCEvent[0];
             // The view assigns Loaded after this starts, so it is polled every 50 ms and never
             // called before it is set.
             while (Loaded == null) { await Task.Delay(50); }

@@ -516,11 +516,11 @@ namespace telrizo.FOMO.Core.ViewModels
                         CurrentRefiner = CurrentRefinerDBObj?.Name ?? "PRESETS...";
 
                         // A preset without stored content resets the screen. Preparing again with
-                        // an empty set reloads every list at its full default.
+                        // an empty set reloads every list at its full default, and keeps the preset.
                         if (String.IsNullOrEmpty(CurrentRefinerDBObj?.ContentData))
                         {
                             dirty = false;
-                            DoPrepare(new Data() { Purpose = Purpose, SetData = new RefinerSetContentData_SumSignal_v1() });
+                            DoPrepare(new Data() { Purpose = Purpose, DBData = CurrentRefinerDBObj, SetData = new RefinerSetContentData_SumSignal_v1() });
                             return;
                         }
 
@@ -624,9 +624,9 @@ namespace telrizo.FOMO.Core.ViewModels
                         CurrentRefinerDBObj = obj;
                     }
 
-                    // Name and version are saved only when the name actually changed. An unchanged
-                    // name counts as success.
-                    if (obj.Name != newStr)
+                    // Name, content and version are saved when the name or the content changed.
+                    // Nothing changed counts as success.
+                    if (obj.Name != newStr || db.ChangeTracker.HasChanges())
                     {
                         obj.Name = newStr;
                         obj.Version++;

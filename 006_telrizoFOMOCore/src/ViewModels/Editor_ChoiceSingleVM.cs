@@ -96,7 +96,9 @@ namespace telrizo.FOMO.Core.ViewModels
                     }
                 }
 
-                Choices = new ObservableCollection<UIOptionItemCheck>(NewChoices);
+                // A search that a newer one has replaced leaves the list alone.
+                if (value == CurSearch?.ToUpper())
+                    Choices = new ObservableCollection<UIOptionItemCheck>(NewChoices);
             });
         }
 

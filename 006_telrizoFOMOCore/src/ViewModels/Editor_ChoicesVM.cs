@@ -80,7 +80,7 @@ namespace telrizo.FOMO.Core.ViewModels
         private async void DoSearch(string value)
         {
             // Short pause before filtering. The Task.Run below is not awaited, so searches can
-            // overlap and finish out of order.
+            // overlap; only the one for the current search text replaces the list.
             await Task.Delay(20);
             Task.Run(() =>
             {
@@ -104,7 +104,8 @@ namespace telrizo.FOMO.Core.ViewModels
                     dbg += $"\n {res} : {value}, {choice.SearchString}, {mag} / {fuzz}";
                 }
 
-                Choices = new ObservableCollection<UIOptionItemCheck>(NewChoices);
+                if (value == CurSearch?.ToUpper())
+                    Choices = new ObservableCollection<UIOptionItemCheck>(NewChoices);
             });
         }
 

@@ -66,8 +66,8 @@ namespace telrizo.FOMO.Core.ViewModels
         {
             get { return _u; }
             set {
-                setusername(value);
                 SetProperty(ref _u, value);
+                setusername(value);
             }
         }
         void setusername(string value)

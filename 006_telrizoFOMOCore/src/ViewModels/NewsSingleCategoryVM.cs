@@ -36,8 +36,7 @@ namespace telrizo.FOMO.Core.ViewModels
 
         public override void Prepare(UINewsOverviewItem parameter)
         {
-            // The title falls back to "..." when there is no parameter, but LoadDatas still reads
-            // cate.Cate.
+            // The title falls back to "..." when there is no parameter, and the list stays empty.
             Title = parameter?.Title ?? "...";
             LoadDatas(parameter);
         }
@@ -50,6 +49,7 @@ namespace telrizo.FOMO.Core.ViewModels
             this.Collection = new List<UINewsItem>();
             BaseDBContext_SQLite<DBCtx>.Process(db =>
             {
+                if (cate?.Cate == null) return;
                 // Links are read newest first by PostId. Each link then needs its own lookup,
                 // which can give a null item when no post matches.
                 var linksres = db.NewsCateLinks.Where(p => p.CateId == cate.Cate.TermId).OrderByDescending(p => p.PostId);

@@ -38,14 +38,17 @@ namespace telrizo.FOMO.Core.ViewModels
         {
             // The full loading state is shown only when nothing is listed yet. On a refresh only
             // the mini indicator shows.
-            this.ParentVM.IsLoading = this.ParentVM.IsLoadingMini = this.Collection?.Length == 0;
+            this.ParentVM.IsLoading = this.Collection?.Length == 0;
+            this.ParentVM.IsLoadingMini = true;
 
             var d = await Task.Run(() => BackEndServices.GetExchangeLinks());
 
             this.Collection = d;
 
-            // Loaded is called without a null check, so the view must attach it before the fetch
-            // finishes.
+            // The fetch can finish before the view attaches Loaded, so this polls every 50 ms until
+            // it is set.
+            while (this.Loaded == null)
+                await Task.Delay(50);
             this.Loaded();
             this.ParentVM.IsLoading = this.ParentVM.IsLoadingMini = false;
         }

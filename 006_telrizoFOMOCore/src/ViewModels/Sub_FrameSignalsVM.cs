@@ -60,11 +60,12 @@ namespace telrizo.FOMO.Core.ViewModels
         {
         }
 
-        public override void Prepare(HomeVM parameter)
+        public override async void Prepare(HomeVM parameter)
         {
             Singleton = this;
             base.Prepare(parameter);
-            LoadDatas(true, false);
+            try { await LoadDatas(true, false); }
+            catch (Exception ex) { ParentVM.IsLoadingMini = false; CoreApp.doCatch(ex); }
         }
         /// <summary>
         /// pullNew fetches reports from the back end. test skips filtering.

@@ -37,11 +37,11 @@ namespace telrizo.FOMO.Core.ViewModels
             });
             // Categories
             var DIC = new Dictionary<long, UICoinMarketCalCate>();
-            // Each link for the coin is resolved to its event. A link with no matching event gives
-            // null, and reading its Id would then throw.
+            // Each link for the coin is resolved to its event. A link with no matching event is
+            // skipped.
             foreach (var even in dto
                 .CoiLinks.Where(p => p.Symbol == MarketCoinToDisplay)
-                .Select(p => dto.Events.FirstOrDefault(e => e.Id == p.EventId)))
+                .Select(p => dto.Events.FirstOrDefault(e => e.Id == p.EventId)).Where(e => e != null))
             {
                 // An event with several categories is added to each of them.
                 foreach (var link in dto.CatLinks.Where(p => p.EventId == even.Id))

@@ -194,12 +194,13 @@ namespace telrizo.FOMO.Core.ViewModels
                     await Task.Run(() => ApplyFilter());
                 }
 
-                // Clears all three loading flags once loading succeeds. After an exception only
-                // the toast is shown.
+                // Clears all three loading flags once loading succeeds, and after an exception,
+                // with the toast.
                 ParentVM.IsLoading = ParentVM.IsLoadingMini = IsRefreshing = false;
             }
             catch (Exception ex)
             {
+                ParentVM.IsLoading = ParentVM.IsLoadingMini = IsRefreshing = false;
                 CoreApp.DoToastNoti(ex);
             }
         }
@@ -225,7 +226,7 @@ namespace telrizo.FOMO.Core.ViewModels
                             new HashSet<string>(RefinerData.Exchs.Where(p=>p.Checked).Select(p=>p.Title))
                         );
                 }
-                catch (System.Exception) { }
+                catch (System.Exception ex) { CoreApp.doCatch(ex); }
 
                 // Headers are updated before sorting so the arrows match the order about to be
                 // applied.
@@ -235,7 +236,7 @@ namespace telrizo.FOMO.Core.ViewModels
 
                 SetReports(sorted);
 
-                if (Reports?.Count == 0) CoreApp.DoToast("no data");
+                if (sorted.Count == 0) CoreApp.DoToast("no data");
 
                 ParentVM.IsLoading = IsRefreshing = false;
             }

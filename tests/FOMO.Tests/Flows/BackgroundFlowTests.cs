@@ -97,6 +97,10 @@ namespace FOMO.Tests.Flows
 			app.Run("jobs");
 			Until(app, () => Server.FindUser("bg-pushid@fomo.example").Notes == "Job.SendPushId");
 			Assert.Equal(AndroidHost.PushToken, Server.FindUser("bg-pushid@fomo.example").PushId);
+
+			AppSession.Unreachable();   // a server that can't be reached fails the job quietly
+			Assert.DoesNotContain("app error", app.Run("jobs") + app.Run("wait 2"));
+			LocalStorage.Port = Server.Port;
 		}
 
 		[Fact]

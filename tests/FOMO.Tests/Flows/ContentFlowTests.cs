@@ -38,6 +38,7 @@ namespace FOMO.Tests.Flows
 			Assert.Matches("row 0: TextView \"ADA\".*Stop Loss: 8E-06\"\n *row 1: TextView \"ETH\"", app.Run("screen"));
 			app.Run("tap butt_vids");
 			Assert.Matches("row 0: TextView \"Reading the summary table\".*\n *row 1: TextView \"Filter presets\"", app.Run("screen"));
+			Assert.InRange(DateTime.Now - LocalStorage.LastGetVideos, TimeSpan.Zero, TimeSpan.FromMinutes(1));   // the next 6 hours ask no more
 		}
 
 		[Fact]
@@ -53,6 +54,11 @@ namespace FOMO.Tests.Flows
 			Assert.Matches("== NewsSingleCategoryView ==\nTextView #txt_title \"Blog/ Market news\"(.|\n)*row 0: TextView \"New listings this week\".*\n *row 1: TextView \"BTC holds above support\"", app.Run("screen"));
 			app.Run("row 1");
 			Assert.Contains("WebView url https://news.example/5001", app.Run("screen"));
+
+			var none = new NewsSingleCategoryVM(null) { Loaded = () => { } };   // opened without a category: an empty list
+			none.Prepare(null);
+			Assert.Empty(none.Collection);
+			Assert.False(none.IsLoading);
 		}
 
 		[Fact]
@@ -144,10 +150,16 @@ namespace FOMO.Tests.Flows
 		[Fact]
 		public void CalendarOfACoinWithoutEventsSaysSo()
 		{
+			// the feed's XRP link names an event the calendar no longer holds
 			var app = AtCoin("XRP");
 			app.Run("nav Calendar");
 			Assert.DoesNotContain("row 0", app.Run("screen"));
 			Assert.Contains("No CoinmarketCal event for XRP", app.Run("toasts"));
+
+			var none = new CoinMarketCalCateVM(null) { Loaded = () => { } };   // opened without a category: an empty list
+			none.Prepare(null);
+			Assert.Empty(none.Collection);
+			Assert.False(none.IsLoading);
 		}
 	}
 }

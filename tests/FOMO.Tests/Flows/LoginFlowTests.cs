@@ -131,6 +131,8 @@ namespace FOMO.Tests.Flows
 			var incomplete = Login(app, "demo", "");
 			Assert.Contains("#txt_error \"Login information is not complete <demo> <>\"", incomplete);
 			Assert.EndsWith("RelativeLayout (gone)", incomplete);   // the busy overlay is down again
+			app.Run("type txt_username tester.one@mail.example zm");   // a tester's marker is taken off the name
+			Assert.Contains("#txt_username \"tester.one@mail.example\"", app.Run("screen"));
 
 			// A paid user: the password login goes to Home (LoginVM), and so does the Google sign-in (LoginView).
 			var email = Register("secret12");

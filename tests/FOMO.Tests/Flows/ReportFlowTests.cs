@@ -91,9 +91,17 @@ namespace FOMO.Tests.Flows
 			app.Run("nav Notify");
 			// Within 30 s of a fetch the app hands out the fetched list again without storing; opening the tab anew fetches again.
 			Until(app, () => Stored().Contains(DataType.H1), "wait 3", "nav Summary", "nav Notify");
-			Assert.Matches("#webView text: .*H1 : \\d\\d: \\d\\d sent at .*ETH/BTC Price trend up bnc btx", app.Run("screen"));
+			Assert.Matches("#webView text: .*H1 : \\d\\d:\\d\\d sent at .*ETH/BTC Price trend up bnc btx", app.Run("screen"));
 			// The newest report of each frame is marked new (a white card).
 			Assert.Contains("<div class=\"card\" style=\"background-color: #fff\" > <div class=\"title\">H1", Sub_FrameSignalsVM.Singleton.CurrentHtmlString);
+
+			// Past the 30 s in which the fetched list is handed out again, a fetch that fails leaves the tab not busy.
+			app.Run("wait 31");
+			AppSession.Unreachable();
+			app.Run("nav Summary");
+			app.Run("nav Notify");
+			Until(app, () => Sub_FrameSignalsVM.Singleton?.ParentVM?.IsLoadingMini == false);
+			LocalStorage.Port = AppSession.Server.Port;
 		}
 
 		[Fact]
@@ -128,6 +136,14 @@ namespace FOMO.Tests.Flows
 			app.Run("tap butt_preset");
 			app.Run("row 1");
 			Assert.Equal(picked.Replace("\"mine\"", "\"ours\""), app.Run("screen"));
+
+			// A rename to the same name stores the changed filter too.
+			foreach (var c in new[] { "tap butt_bases", "row 1", "tap butt_done", "tap butt_option", "press Rename ours", "type txt_value ours",
+				"tap butt_done", "tap butt_preset", "row 0", "tap butt_preset", "row 1" })
+				app.Run(c);
+			Assert.Contains("#butt_bases \"ALL BASES\"", app.Run("screen"));
+			foreach (var c in new[] { "tap butt_bases", "row 1", "tap butt_done" })
+				app.Run(c);
 
 			app.Run("tap butt_option");
 			app.Run("press Delete ours");

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using DroidHost;
 using telrizo.FOMO.Core;
 using Xunit;
@@ -27,6 +29,15 @@ namespace FOMO.Tests.Host
 		}
 
 		public static Commands NewApp() => NewApp(out _);
+
+		/// <summary>Points the app at a loopback port where nothing listens, as when the server can't be reached.</summary>
+		public static void Unreachable()
+		{
+			var free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			LocalStorage.Port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+		}
 
 		/// <summary>Signs a new user in with Google, on a new app or on the login screen of <paramref name="app"/>; they reach the payment gate unpaid.</summary>
 		public static Commands AtPaymentGate(string email, Commands app = null)

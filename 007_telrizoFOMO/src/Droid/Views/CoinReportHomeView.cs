@@ -46,9 +46,9 @@ namespace telrizo.FOMO.Droid.Views
         protected override void OnViewModelSet()
         {
             RequestWindowFeature(WindowFeatures.
-                NoTitle |
-                WindowFeatures.ActionModeOverlay
+                NoTitle
             );
+            RequestWindowFeature(WindowFeatures.ActionModeOverlay);
 
                 SetContentView(Resource.Layout.Page_CoinReportHome);
                 botNav = FindViewById<BottomNavigationView>(Resource.Id.bottomNavigation);

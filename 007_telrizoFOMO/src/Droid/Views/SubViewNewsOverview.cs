@@ -24,8 +24,8 @@ namespace telrizo.FOMO.Droid.Views
         NewsOverviewAdap mAdapter;
 
         /// <summary>
-        /// Must be called before the fragment's view is created; Loaded uses mAdapter, which exists
-        /// only after OnCreateView.
+        /// Must be called before the fragment's view is created. Loaded updates mAdapter once it
+        /// exists; OnCreateView fills it with what is loaded by then.
         /// </summary>
         public SubViewNewsOverview Init(_IBaseVM parentVM)
         {
@@ -39,7 +39,7 @@ namespace telrizo.FOMO.Droid.Views
             {
                 CoreApp.DoInUIThread(() =>
                 {
-                    mAdapter.ChangeData(VM.Collection);
+                    mAdapter?.ChangeData(VM.Collection);
                 });
             };
             return this;
@@ -56,6 +56,7 @@ namespace telrizo.FOMO.Droid.Views
             );
 
             RV.SetAdapter(mAdapter);
+            mAdapter.ChangeData(VM.Collection);
 
             return view;
         }

@@ -141,13 +141,17 @@ namespace telrizo.FOMO.Droid.Views
             _WebView = (WebView)view.FindViewById(Resource.Id.webView);
             _WebView.SetBackgroundColor(Android.Graphics.Color.Black);
             _WebView.Settings.JavaScriptEnabled = true;
-
+            // Content loaded before the web view existed is shown now.
+            if (VM?.CurrentHtmlString != null)
+                LoadContent(VM.CurrentHtmlString);
 
             return view;
         }
 
         private void LoadContent(string content)
         {
+            if (_WebView == null)
+                return;
             var cont = VM.CurrentHtmlString;
             cont = cont.Length.ToString();
             _WebView.LoadDataWithBaseURL("about:blank", VM.CurrentHtmlString, "text/html; charset=UTF-8", null, null);
