@@ -55,6 +55,7 @@ namespace telrizo.FOMO.Core
             HashSet<string> bases = new HashSet<string>();
             HashSet<string> exchs = new HashSet<string>();
             Dictionary<string, string> exchShorts = new Dictionary<string, string>();
+            HashSet<ExchMarkBase> lookup = new HashSet<ExchMarkBase>();
 
             try
             {
@@ -85,7 +86,7 @@ namespace telrizo.FOMO.Core
 
                         foreach (var marketData in data.Markets)
                         {
-                            LOOKUP.Add(new ExchMarkBase(data.Name, marketData.Market, marketData.Base));
+                            lookup.Add(new ExchMarkBase(data.Name, marketData.Market, marketData.Base));
 
                             marks.Add(marketData.Market);
                             bases.Add(marketData.Base);
@@ -96,6 +97,7 @@ namespace telrizo.FOMO.Core
                     _bases = bases;
                     _exchs = exchs;
                     _exchShorts = exchShorts;
+                    LOOKUP = lookup;
 
                     if (_marks.Count > 0 && _bases.Count > 0 && _exchs.Count > 0 && _exchShorts.Count > 0)
                         lastPull = DateTime.Now;
