@@ -193,15 +193,15 @@ namespace telrizo.FOMO.Core.ViewModels
                 {
                     await Task.Run(() => ApplyFilter());
                 }
-
-                // Clears all three loading flags once loading succeeds, and after an exception,
-                // with the toast.
-                ParentVM.IsLoading = ParentVM.IsLoadingMini = IsRefreshing = false;
             }
             catch (Exception ex)
             {
-                ParentVM.IsLoading = ParentVM.IsLoadingMini = IsRefreshing = false;
                 CoreApp.DoToastNoti(ex);
+            }
+            finally
+            {
+                // Clears all three loading flags once loading ends, also after an exception.
+                ParentVM.IsLoading = ParentVM.IsLoadingMini = IsRefreshing = false;
             }
         }
         void ApplyFilter()
