@@ -118,7 +118,7 @@ namespace Android.Content.Res
 	{
 		public Java.IO.FileDescriptor FileDescriptor { get; internal set; }
 		/// <summary>Each asset is a file of its own here, so it starts at 0.</summary>
-		public long StartOffset { get; internal set; }
+		public long StartOffset => 0;
 		public long Length { get; internal set; }
 		public void Close() { }
 	}
