@@ -1,6 +1,5 @@
 using System;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -38,10 +37,7 @@ namespace FOMO.Tests.Flows
 		/// <summary>A server on loopback that answers each path with answer(path) → (status, JSON); the app's port is set to it.</summary>
 		static HttpListener Serve(Func<string, (int, string)> answer)
 		{
-			var free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			var port = ((IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
+			var port = AppSession.FreePort();
 			var http = new HttpListener();
 			http.Prefixes.Add($"http://localhost:{port}/");
 			http.Start();

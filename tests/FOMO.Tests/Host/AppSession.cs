@@ -30,14 +30,18 @@ namespace FOMO.Tests.Host
 
 		public static Commands NewApp() => NewApp(out _);
 
-		/// <summary>Points the app at a loopback port where nothing listens, as when the server can't be reached.</summary>
-		public static void Unreachable()
+		/// <summary>A loopback port where nothing listens.</summary>
+		public static int FreePort()
 		{
 			var free = new TcpListener(IPAddress.Loopback, 0);
 			free.Start();
-			LocalStorage.Port = ((IPEndPoint)free.LocalEndpoint).Port;
+			var port = ((IPEndPoint)free.LocalEndpoint).Port;
 			free.Stop();
+			return port;
 		}
+
+		/// <summary>Points the app at a port where nothing listens, as when the server can't be reached.</summary>
+		public static void Unreachable() => LocalStorage.Port = FreePort();
 
 		/// <summary>Signs a new user in with Google, on a new app or on the login screen of <paramref name="app"/>; they reach the payment gate unpaid.</summary>
 		public static Commands AtPaymentGate(string email, Commands app = null)
