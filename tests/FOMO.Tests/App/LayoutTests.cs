@@ -19,9 +19,9 @@ namespace FOMO.Tests.App
         public void EveryInflatedLayoutExistsWithTheIdsTheCodeLooksUp()
         {
             var src = ThisFile();
-            while (!Directory.Exists(Path.Combine(src, "007_telrizoFOMO")))
+            while (!Directory.Exists(Path.Combine(src, "telrizoFOMO")))
                 src = Path.GetDirectoryName(src);
-            src = Path.Combine(src, "007_telrizoFOMO", "src");
+            src = Path.Combine(src, "telrizoFOMO", "src");
             var layoutDir = Path.Combine(AppContext.BaseDirectory, "Resources", "layout");
             var checkedLayouts = 0;
             foreach (var file in Directory.GetFiles(src, "*.cs", SearchOption.AllDirectories))
