@@ -20,10 +20,10 @@ public static class DI
             return;
         }
         var rootContainerBuilder = new ContainerBuilder();
-        Assembly[] assemlies = AppDomain.CurrentDomain.GetAssemblies();
+        Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
         // Every loaded type implementing IInjectable is registered under all its interfaces as one
         // shared instance; only assemblies already loaded at that moment are scanned.
-        rootContainerBuilder.RegisterAssemblyTypes(assemlies)
+        rootContainerBuilder.RegisterAssemblyTypes(assemblies)
           .Where(t => typeof(IInjectable).IsAssignableFrom(t))
           .AsImplementedInterfaces()
           .SingleInstance();
