@@ -8,7 +8,7 @@ namespace PelneVan.Core;
 
 public static class Ext
 {
-    public static string GetMaxLength(this string name, int max)
+    public static string Truncate(this string name, int max)
     {
         if (string.IsNullOrEmpty(name))
         {
