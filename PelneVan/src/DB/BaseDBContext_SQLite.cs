@@ -118,11 +118,11 @@ namespace PelneVan.DB
                     if (tempDB.Database.GetService<Microsoft.EntityFrameworkCore.Storage.IRelationalDatabaseCreator>().Exists() == false)
                     {
                         Console.WriteLine("DB doesn't exist, Migrating...");
-                        RelationalDatabaseFacadeExtensions.Migrate(tempDB.Database);
+                        tempDB.Database.Migrate();
                     }
                     else
                     {
-                        var pendingMigrations = RelationalDatabaseFacadeExtensions.GetPendingMigrations(tempDB.Database).ToArray();
+                        var pendingMigrations = tempDB.Database.GetPendingMigrations().ToArray();
 
                         if (pendingMigrations.Length > 0)
                         {
@@ -134,7 +134,7 @@ namespace PelneVan.DB
                         }
                         // Migrate runs even with nothing pending, so the applied-migrations
                         // history stays in sync.
-                        RelationalDatabaseFacadeExtensions.Migrate(tempDB.Database);
+                        tempDB.Database.Migrate();
                     }
                 }
                 catch (Exception ex)
