@@ -20,7 +20,7 @@ namespace telrizo.Entities
 		public fraction ReservedRemaining { get; private set; }
 		public fraction CommissionReserved { get; private set; }
 		public fraction CommissionReservedRemaining { get; private set; }
-		public fraction CommisionPaid { get; private set; }
+		public fraction CommissionPaid { get; private set; }
 		public fraction Price { get; private set; }
 		public fraction PricePerUnit { get; private set; }
 
