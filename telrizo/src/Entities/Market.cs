@@ -565,7 +565,7 @@ namespace telrizo.Entities
 					continue;
 
 				//
-				// update our absolute database _ID2Market
+				// update our absolute database _ID2MarketLU
 				//
 
 				string key = exchange.Name + "." + marketCurrency.ShortName + "/" + baseCurrency.ShortName;
@@ -592,7 +592,7 @@ namespace telrizo.Entities
 				}
 
 				//
-				// update our relative cache _Exchange2Markets
+				// update our relative cache _Exchange2MarketsLU
 				//
 
 				lock (_Exchange2MarketsLU)
@@ -605,7 +605,7 @@ namespace telrizo.Entities
 				}
 
 				//
-				// update our inexact cache _Pair2Market
+				// update our inexact cache _Pair2MarketsLU
 				//
 
 				key = marketCurrency.ShortName + "/" + baseCurrency.ShortName;
