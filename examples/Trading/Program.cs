@@ -8,7 +8,7 @@ using telrizo.Entities;
 namespace Trading
 {
 	/// <summary>
-	/// The caller's part for 008's Market and Order: an exchange kept in memory, with a fixed
+	/// The caller's part for telrizo's Market and Order: an exchange kept in memory, with a fixed
 	/// market list, order books and tickers, and an account that holds its orders.
 	/// </summary>
 	class MemoryExchange : Exchange

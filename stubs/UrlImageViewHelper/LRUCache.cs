@@ -1,4 +1,4 @@
-// Stands in for the UrlImageViewHelper library's LRUCache, which 007's SoftReferenceHashTable
+// Stands in for the UrlImageViewHelper library's LRUCache, which telrizoFOMO's SoftReferenceHashTable
 // keeps its entries in.
 using System.Collections.Generic;
 

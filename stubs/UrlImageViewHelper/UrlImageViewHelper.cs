@@ -1,5 +1,5 @@
 // Stands in for the UrlImageViewHelper library's static UrlImageViewHelper class, the part that
-// 007 (src/UrlImageViewHelper/) does not hold. Compiled into 007 with that part: each uses the other.
+// telrizoFOMO (src/UrlImageViewHelper/) does not hold. Compiled into telrizoFOMO with that part: each uses the other.
 using System;
 using System.IO;
 using System.Net.Http;

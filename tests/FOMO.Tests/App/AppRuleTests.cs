@@ -16,7 +16,7 @@ using Xunit;
 namespace FOMO.Tests.App
 {
     /// <summary>
-    /// 007's platform services and the rules they keep, on the Android stand-in. The app's data
+    /// telrizoFOMO's platform services and the rules they keep, on the Android stand-in. The app's data
     /// folder (SplashActivity's external path) and the stand-in's sdcard are a fresh temp folder
     /// per test.
     /// </summary>

@@ -11,7 +11,7 @@ namespace FOMO.Tests.App
     public class LayoutTests
     {
         /// <summary>
-        /// For each of 007's source files: every Resource.Layout it inflates is in the output's
+        /// For each of telrizoFOMO's source files: every Resource.Layout it inflates is in the output's
         /// Resources/layout and declared in Resource.Layout, and every id it looks up
         /// (FindViewById, fragment container) is in one of those layouts.
         /// </summary>
