@@ -154,10 +154,10 @@ namespace TELTATIX.DTO
 			// time.
 			var parts = data.Split('/');
 
-			if (parts.Length < 6 || !int.TryParse(parts[3], out int dataStamp) || !int.TryParse(parts[4], out int reportStamp) || !int.TryParse(parts[5], out int tickStamp))
+			if (parts.Length < 6 || !int.TryParse(parts[3], out int dataStamp) || !int.TryParse(parts[4], out int reportStamp) || !int.TryParse(parts[5], out int listStamp))
 				return null;
 
-			var item = new MarketReport() { Market = parts[0], Base = parts[1], Exchange = parts[2], DataTimeStamp = dataStamp + tickStamp, ReportTimeStamp = reportStamp + tickStamp, ListTimeStamp = tickStamp };
+			var item = new MarketReport() { Market = parts[0], Base = parts[1], Exchange = parts[2], DataTimeStamp = dataStamp + listStamp, ReportTimeStamp = reportStamp + listStamp, ListTimeStamp = listStamp };
 
 			if (parts.Length > 6)
 			{
