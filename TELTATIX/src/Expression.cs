@@ -63,28 +63,28 @@ namespace TELTATIX
             var tokens = System.Text.RegularExpressions.Regex.Matches(normalizedInput, @"(!|&|\||\(|\)|@|:|([A-Z0-9\.\+\-><\*]+))");
             var root = new Node(null, 0);
             var cursor = root;
-            Node test;
+            Node node;
             var expression = new Expression();
             var charIterator = 0;
-            int mapping;
+            int index;
             foreach (System.Text.RegularExpressions.Match token in tokens)
             {
                 // Searching from the end of the previous token keeps positions correct when the
                 // same token text appears more than once.
-                mapping = normalizedInput.IndexOf(token.Value, charIterator);
-                charIterator = mapping + token.Value.Length;
-                test = new Node(token.Value, mapping);
+                index = normalizedInput.IndexOf(token.Value, charIterator);
+                charIterator = index + token.Value.Length;
+                node = new Node(token.Value, index);
                 // Two value tokens in a row have no operator between them.
-                if (cursor.Precedence == NodePrecedence.Value && test.Precedence == NodePrecedence.Value)
+                if (cursor.Precedence == NodePrecedence.Value && node.Precedence == NodePrecedence.Value)
                 {
-                    expression.Error = new Error(ErrorType.MissingOperator, mapping, token.Value.Length);
+                    expression.Error = new Error(ErrorType.MissingOperator, index, token.Value.Length);
                     return expression;
                 }
-                cursor = Node.Insert(cursor, test);
+                cursor = Node.Insert(cursor, node);
                 // A null cursor means a closing bracket had no open bracket to match.
                 if (cursor == null)
                 {
-                    expression.Error = new Error(ErrorType.MissingOpenBracket, mapping, token.Value.Length);
+                    expression.Error = new Error(ErrorType.MissingOpenBracket, index, token.Value.Length);
                     return expression;
                 }
             }
