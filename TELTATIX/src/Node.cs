@@ -453,18 +453,17 @@ namespace TELTATIX
 			}
 			else
 			{
-				Node t = item;
-				t.Right = null;
+				item.Right = null;
 				// The new node takes the current right subtree as its left operand and becomes the
 				// new right child.
-				t.Left = current.Right;
+				item.Left = current.Right;
 				if (current.Right != null)
-					current.Right.Parent = t;
+					current.Right.Parent = item;
 
-				current.Right = t;
-				t.Parent = current;
+				current.Right = item;
+				item.Parent = current;
 
-				current = t;
+				current = item;
 			}
 
 			return current;
