@@ -31,11 +31,11 @@ namespace IBot.Data
                     writer.Write(Data.ReportTime?.Ticks ?? 0);
                     writer.Write(Data.Count);
                     if (Data.Count > 0)
-                        foreach (var indentifier in Data)
+                        foreach (var timeFrame in Data)
                         {
-                            writer.Write(indentifier.Key);
-                            writer.Write(indentifier.Value.Count);
-                            foreach (var indicator in indentifier.Value)
+                            writer.Write(timeFrame.Key);
+                            writer.Write(timeFrame.Value.Count);
+                            foreach (var indicator in timeFrame.Value)
                             {
                                 writer.Write(indicator.Key);
                                 writer.Write(indicator.Value);
@@ -63,12 +63,12 @@ namespace IBot.Data
                     var count = reader.ReadInt32();
                     while (count-- > 0)
                     {
-                        var indentifier = reader.ReadString();
+                        var timeFrame = reader.ReadString();
                         var Indicators = reader.ReadInt32();
                         while (Indicators-- > 0)
                         {
                             // Indicator name then value, matching Store's key then value.
-                            Data.SetIndicator(indentifier, reader.ReadString(), reader.ReadString());
+                            Data.SetIndicator(timeFrame, reader.ReadString(), reader.ReadString());
                         }
                     }
                 }
