@@ -632,8 +632,8 @@ namespace IBot
                 history = sv.History.ToArray();
             }
 
-            int total = 0;
-            int current = (int)Math.Ceiling((utcNow - sv.DataSessionStart).TotalSeconds / _StateUpdateIntervals[interval]);
+            int current = 0;
+            int total = (int)Math.Ceiling((utcNow - sv.DataSessionStart).TotalSeconds / _StateUpdateIntervals[interval]);
 
             foreach (HistoricalData data in history)
             {
@@ -641,14 +641,14 @@ namespace IBot
                 // sample was taken rather than the present time.
                 if (data.KeepAlive(() => data.RecordData != null && expression.Test(data.RecordData, data.RecordTimeUtc)))
                 {
-                    total++;
+                    current++;
                 }
             }
 
             return new Point()
             {
-                Current = total,
-                Total = current,
+                Current = current,
+                Total = total,
             };
         }
 
