@@ -139,15 +139,15 @@ namespace IBot
                 // two failures is treated as a feed with no markets.
                 bool successJson = !success && Http.Get(MarketFeedAddress + type + ".json", out response);
 
-                Dictionary<Market, TELTATIX.Data> dummy;
+                Dictionary<Market, TELTATIX.Data> pulled;
 
                 if (!success && !successJson || string.IsNullOrEmpty(response))
                 {
-                    dummy = new Dictionary<Market, TELTATIX.Data>();
+                    pulled = new Dictionary<Market, TELTATIX.Data>();
                 }
                 else
                 {
-                    dummy = success ? TELTATIX.Data.ParseTxt(response, i => (Market)i) : TELTATIX.Data.ParseJson(response, i => (Market)i);
+                    pulled = success ? TELTATIX.Data.ParseTxt(response, i => (Market)i) : TELTATIX.Data.ParseJson(response, i => (Market)i);
                 }
 
                 HashSet<Market> updated = new HashSet<Market>();
@@ -158,9 +158,9 @@ namespace IBot
                 // The "now" feed never finishes a session, nor does a feed that gave no markets. For
                 // the other feeds, the session counts as finished only if every market's report
                 // time is at or after the current session start.
-                bool isNowFinished = type != DataType.now && dummy.Count > 0;
+                bool isNowFinished = type != DataType.now && pulled.Count > 0;
 
-                foreach (KeyValuePair<Market, TELTATIX.Data> kvp in dummy)
+                foreach (KeyValuePair<Market, TELTATIX.Data> kvp in pulled)
                 {
                     bool isDataUpdated = false;
 
@@ -212,10 +212,10 @@ namespace IBot
                     {
                         if (allFilters.Length > 0)
                         {
-                            _UpdateFilters(type, market, dummy[market], allFilters);
+                            _UpdateFilters(type, market, pulled[market], allFilters);
                         }
 
-                        _Events.Enqueue(new MarketUpdatedEventArgs(type, market, dummy[market]));
+                        _Events.Enqueue(new MarketUpdatedEventArgs(type, market, pulled[market]));
                     }
                     else
                     {
@@ -556,11 +556,11 @@ namespace IBot
                 }
             }
 
-            object[] dummy;
+            object[] extracted;
             lock (_ExtractedInfos)
-                dummy = _ExtractedInfos[info];
+                extracted = _ExtractedInfos[info];
 
-            if (dummy == null)
+            if (extracted == null)
             {
                 period = Period.M;
                 interval = 0;
@@ -568,8 +568,8 @@ namespace IBot
             }
             else
             {
-                period = (Period)dummy[0];
-                interval = (int)dummy[1];
+                period = (Period)extracted[0];
+                interval = (int)extracted[1];
                 return true;
             }
         }
