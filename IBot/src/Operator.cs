@@ -507,8 +507,7 @@ namespace IBot
                         {
                             lock (filter.TestResults[market])
                             {
-                                FilterTestResult dummy = filter.TestResults[market];
-                                dummy.Points = MonitoringIntervals.ToDictionary(i => i, i => _GetPoint(market, type, i, filter.Expression));
+                                filter.TestResults[market].Points = MonitoringIntervals.ToDictionary(i => i, i => _GetPoint(market, type, i, filter.Expression));
                                 _Events.Enqueue(new FilterStateChangedEventArgs(filter, market, isPointChanged, isSatisfactoryChanged));
                             }
                         });
