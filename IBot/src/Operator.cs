@@ -977,14 +977,14 @@ namespace IBot
                 throw new ArgumentNullException(nameof(tags));
             }
 
-            Expression exx = Expression.Parse(expression);
+            Expression parsed = Expression.Parse(expression);
 
-            if (exx == null || exx.IsError)
+            if (parsed == null || parsed.IsError)
             {
                 return null;
             }
 
-            string id = exx + "^" + type;
+            string id = parsed + "^" + type;
             Filter filter;
 
             lock (_Filters)
@@ -998,7 +998,7 @@ namespace IBot
                         return null;
                     }
 
-                    _Filters[id] = filter = new Filter(exx, type);
+                    _Filters[id] = filter = new Filter(parsed, type);
                 }
                 else
                 {
