@@ -72,8 +72,8 @@ namespace IBot.DTO
             var highest = GetHighestSatisfiedInterval(exchange, basecoin);
             if (highest is Monitorable h)
             {
-                var bn = basecoin + '/' + exchange;
-                return Filters[bn].Average(i => GetHighestSatisfiedIntervalPoint(exchange, basecoin, i.Key));
+                var info = basecoin + '/' + exchange;
+                return Filters[info].Average(i => GetHighestSatisfiedIntervalPoint(exchange, basecoin, i.Key));
             }
             return null;
         }

@@ -38,22 +38,22 @@ namespace IBot.DTO
                 cs.Exchanges.Add(info.Key.Exchange);
                 cs.Bases.Add(info.Key.Base);
                 // Key is "base/exchange", the same order CoinSummary builds its lookups in.
-                var bn = string.Join("/", info.Key.Base, info.Key.Exchange);
-                if (!cs.Filters.ContainsKey(bn)) cs.Filters[bn] = new Dictionary<long, FilterSummary>();
+                var pair = string.Join("/", info.Key.Base, info.Key.Exchange);
+                if (!cs.Filters.ContainsKey(pair)) cs.Filters[pair] = new Dictionary<long, FilterSummary>();
                 // Prices are computed only on the first time a pair is seen.
-                if (!cs.Prices.ContainsKey(bn)) cs.Prices[bn] = priceExtractionTypes.ToDictionary(i => i, i =>
+                if (!cs.Prices.ContainsKey(pair)) cs.Prices[pair] = priceExtractionTypes.ToDictionary(i => i, i =>
                 {
-                    var bx = Operator.Get(DataType.now, info.Key);
+                    var nowData = Operator.Get(DataType.now, info.Key);
                     // The price counts only when the report and the data fall in the same session
                     // for that time frame; otherwise it is stale and 0 is stored.
-                    if (bx == null || !Operator.TryGetSessionStart(bx.ReportTime.Value, i, out var bw1) ||
-                        !Operator.TryGetSessionStart(bx.DataTime.Value, i, out var bw2) ||
-                        bw1 != bw2)
+                    if (nowData == null || !Operator.TryGetSessionStart(nowData.ReportTime.Value, i, out var reportSession) ||
+                        !Operator.TryGetSessionStart(nowData.DataTime.Value, i, out var dataSession) ||
+                        reportSession != dataSession)
                         return 0;
-                    var bt = i.ToString();
-                    if (bx == null || !(bx?.ContainsKey(bt) == true) || !bx[bt].ContainsKey("PRI"))
+                    var timeFrame = i.ToString();
+                    if (nowData == null || !(nowData?.ContainsKey(timeFrame) == true) || !nowData[timeFrame].ContainsKey("PRI"))
                         return 0;
-                    var pdata = bx[bt]["PRI"];
+                    var pdata = nowData[timeFrame]["PRI"];
                     // A two-token price string gets a placeholder first token so the parse always
                     // reads index 0 of a three-token form.
                     if (pdata.Split(' ').Length == 2)
@@ -75,7 +75,7 @@ namespace IBot.DTO
                             fs.HighestSatisfiedInterval = interval;
                         }
                     }
-                    cs.Filters[bn][filterIdentifierExtractor(filter)] = fs;
+                    cs.Filters[pair][filterIdentifierExtractor(filter)] = fs;
                 }
             }
             return output;
