@@ -694,7 +694,7 @@ namespace IBot
         /// </summary>
         private static bool _Restore()
         {
-            if (CacheProvider.TryRetrive("monitoring-states", out byte[] output))
+            if (CacheProvider.TryRetrieve("monitoring-states", out byte[] output))
             {
                 try
                 {

@@ -33,7 +33,7 @@ namespace FomoServer
         {
             readonly ConcurrentDictionary<string, byte[]> d = new ConcurrentDictionary<string, byte[]>();
             public bool TryStore(string name, byte[] data) { d[name] = data; return true; }
-            public bool TryRetrive(string name, out byte[] data) => d.TryGetValue(name, out data);
+            public bool TryRetrieve(string name, out byte[] data) => d.TryGetValue(name, out data);
             public bool TryRemove(string name) => d.TryRemove(name, out _);
         }
 

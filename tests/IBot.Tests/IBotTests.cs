@@ -20,7 +20,7 @@ namespace FOMO.Tests.Bot
         {
             readonly ConcurrentDictionary<string, byte[]> _Items = new ConcurrentDictionary<string, byte[]>();
             public bool TryStore(string name, byte[] data) { _Items[name] = data; return true; }
-            public bool TryRetrive(string name, out byte[] data) => _Items.TryGetValue(name, out data);
+            public bool TryRetrieve(string name, out byte[] data) => _Items.TryGetValue(name, out data);
             public bool TryRemove(string name) => _Items.TryRemove(name, out _);
         }
 

@@ -138,7 +138,7 @@ namespace IBot.Data
                 // Target is set before reading the cache; a failed restore is replaced by a fresh
                 // default payload.
                 cachable._Reference.SetTarget(data);
-                if (Operator.CacheProvider.TryRetrive(cachable.Identifier, out var bs))
+                if (Operator.CacheProvider.TryRetrieve(cachable.Identifier, out var bs))
                 {
                     try
                     {
