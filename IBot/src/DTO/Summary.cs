@@ -23,7 +23,7 @@ namespace IBot.DTO
             var output = new Summary { Data = new Dictionary<string, CoinSummary>() };
             // Max of Monitorable is the longest interval; it is the starting value that each
             // positive point lowers. Throws if pointExtractionTypes is empty.
-            var minimum = pointExtractionTypes.Max();
+            var longest = pointExtractionTypes.Max();
             foreach (var info in map)
             {
                 if (!output.Data.ContainsKey(info.Key.Coin))
@@ -64,7 +64,7 @@ namespace IBot.DTO
                 });
                 foreach (var filter in info.Value)
                 {
-                    var fs = new FilterSummary { HighestSatisfiedInterval = minimum, Points = new Dictionary<Monitorable, float>() };
+                    var fs = new FilterSummary { HighestSatisfiedInterval = longest, Points = new Dictionary<Monitorable, float>() };
                     foreach (var interval in pointExtractionTypes)
                     {
                         fs.Points[interval] = filter.GetPoint(info.Key, interval);
