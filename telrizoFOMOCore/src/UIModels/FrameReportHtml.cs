@@ -1,6 +1,5 @@
 using PelneVan.Core;
 using telrizo.FOMO.DTO;
-using MvvmCross.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -253,113 +252,6 @@ namespace telrizo.FOMO.Core.UIModels
       var st = stt == null ? "" : $"color: {stt};";
       var r = $"<span class=\"bot\" style=\"{st} float:right;\">{exch}</span>";
       return r;
-    }
-  }
-
-  public class RefinerItemData
-  {
-    public RefinerItemData() { }
-    public RefinerItemData(string title) { Title = title; }
-    public RefinerItemData(long extraId, string title, bool checkd = true) { ExtraId = extraId; Title = title; Checked = checkd; }
-
-    public string Title { get; set; }
-    public long ExtraId { get; set; }
-    /// <summary>
-    /// New items default to checked, so an empty refiner filters nothing out.
-    /// </summary>
-    public bool Checked { get; set; } = true;
-
-    public override string ToString() => $"{Checked} - {Title}";
-  }
-
-  public class RefinerSetContentData_SumSignal_v1 : IHasDataTypeName
-  {
-    public static string StaticDataTypeName = "SumSignal_v1";
-    public string DataTypeName => StaticDataTypeName;
-
-    public bool NewsOnly { get; set; }
-
-    public RefinerItemData[] Bots { get; set; }
-    public RefinerItemData[] BaseCs { get; set; }
-    public RefinerItemData[] MarkCs { get; set; }
-    public RefinerItemData[] Exchs { get; set; }
-    public RefinerItemData[] Frames { get; set; }
-
-    public RefinerSetContentData_SumSignal_v1()
-    {
-      NewsOnly = false;
-      Bots = new RefinerItemData[] { };
-      MarkCs = new RefinerItemData[] { };
-      BaseCs = new RefinerItemData[] { };
-      Exchs = new RefinerItemData[] { };
-      Frames = new RefinerItemData[] { };
-    }
-
-    public RefinerSetContentData_SumSignal_v1(bool newsOnly, RefinerItemData[] selectedBots, RefinerItemData[] selectedMarkC, RefinerItemData[] selectedBaseC, RefinerItemData[] selectedExch, RefinerItemData[] selectedFrames)
-    {
-      NewsOnly = newsOnly;
-      Bots = selectedBots;
-      MarkCs = selectedMarkC;
-      BaseCs = selectedBaseC;
-      Exchs = selectedExch;
-      Frames = selectedFrames;
-    }
-    public RefinerSetContentData_SumSignal_v1(RefinerItemData[] bots, RefinerItemData[] baseCs, RefinerItemData[] exchs) : this(false, bots, new RefinerItemData[0], baseCs, exchs, new RefinerItemData[0]) { }
-
-    public RefinerSetContentData_SumSignal_v1(RefinerItemData[] baseCs, RefinerItemData[] exchs) : this(false, new RefinerItemData[0], new RefinerItemData[0], baseCs, exchs, new RefinerItemData[0]) { }
-
-    /// <summary>
-    /// Only base coins and exchanges count toward HasValues. Bots, markets and frames may be empty.
-    /// </summary>
-    public bool HasValues => (BaseCs?.Length ?? 0) > 0 && (Exchs?.Length ?? 0) > 0;
-
-    /// <summary>
-    /// True when any item in any list is unchecked. This throws if a list was set to null through
-    /// the six-argument constructor.
-    /// </summary>
-    public bool NeedFilter()
-    {
-      return MarkCs.Any(p => !p.Checked)
-            || BaseCs.Any(p => !p.Checked)
-            || Exchs.Any(p => !p.Checked)
-            || Bots.Any(p => !p.Checked)
-            || Frames.Any(p => !p.Checked);
-    }
-  }
-
-  public class UICoinReport : MvxViewModel
-  {
-    public enum Frame { NA, M5, H1, D1 };
-
-    private string _1; public string Title { get => _1; set => SetProperty(ref _1, value); }
-    private string _2; public string ColorMain { get => _2; set => SetProperty(ref _2, value); }
-    private string _4; public string ColorM5 { get => _4; set => SetProperty(ref _4, value); }
-    private string _5; public string M5Pri { get => _5; set => SetProperty(ref _5, value); }
-    private string _6; public string ColorH1 { get => _6; set => SetProperty(ref _6, value); }
-    private string _7; public string H1Pri { get => _7; set => SetProperty(ref _7, value); }
-    private string _8; public string ColorD1 { get => _8; set => SetProperty(ref _8, value); }
-    private string _9; public string D1Pri { get => _9; set => SetProperty(ref _9, value); }
-    private string _10; public string M5Point { get => _10; set => SetProperty(ref _10, value); }
-    private string _11; public string H1Point { get => _11; set => SetProperty(ref _11, value); }
-    private string _12; public string D1Point { get => _12; set => SetProperty(ref _12, value); }
-    private string _13; public string BaseCount { get => _13; set => SetProperty(ref _13, value); }
-    private string _14; public string ExchCount { get => _14; set => SetProperty(ref _14, value); }
-
-    public string MarketC;
-    public Frame InFrame;
-    private UICoinReportDetailed Detail;
-    public UICoinReportDetailed GetDetail() => Detail;
-    public void SetDetail(UICoinReportDetailed val) => Detail = val;
-
-    public bool IsBlank;
-    private List<string> bases = new List<string>();
-
-    public UICoinReport(bool isBlank = false)
-    {
-      IsBlank = isBlank;
-      // "#00000000" is an ARGB colour with zero alpha, which makes it transparent until a real
-      // colour is set.
-      Title = ""; ColorH1 = ColorD1 = ColorMain = ColorM5 = "#00000000";
     }
   }
 }
