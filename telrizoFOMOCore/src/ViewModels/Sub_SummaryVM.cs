@@ -76,7 +76,7 @@ namespace telrizo.FOMO.Core.ViewModels
             base.Prepare(parameter);
 
             LoadDatas();
-            PreodicUpdate();
+            PeriodicUpdate();
         }
 
         const int interval = 21;
@@ -86,11 +86,11 @@ namespace telrizo.FOMO.Core.ViewModels
         /// Setting 1 rather than 0 lets the next tick decrement to 0 and refresh within about a
         /// second.
         /// </summary>
-        public void PreodicUpdateNow() { nextUpdate = 1; }
-        async void PreodicUpdate()
+        public void PeriodicUpdateNow() { nextUpdate = 1; }
+        async void PeriodicUpdate()
         {
-            // Started from Prepare and ends only when preodicUpdatable becomes false.
-            while (preodicUpdatable)
+            // Started from Prepare and ends only when periodicUpdatable becomes false.
+            while (periodicUpdatable)
             {
                 // The countdown pauses while the parent shows either loading state, so a refresh
                 // never starts during a load.
@@ -110,18 +110,18 @@ namespace telrizo.FOMO.Core.ViewModels
                 }
 
                 // One tick per second. The loop stops within a second of ViewDestroy clearing
-                // preodicUpdatable.
+                // periodicUpdatable.
                 await Task.Delay(1000);
             }
         }
 
-        bool preodicUpdatable = true;
+        bool periodicUpdatable = true;
 
         public override void ViewDestroy(bool viewFinishing = true)
         {
             base.ViewDestroy(viewFinishing);
 
-            preodicUpdatable = false;
+            periodicUpdatable = false;
         }
 
         bool FirstPull = true;
