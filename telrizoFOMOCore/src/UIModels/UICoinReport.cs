@@ -7,19 +7,19 @@ namespace telrizo.FOMO.Core.UIModels
   {
     public enum Frame { NA, M5, H1, D1 };
 
-    private string _1; public string Title { get => _1; set => SetProperty(ref _1, value); }
-    private string _2; public string ColorMain { get => _2; set => SetProperty(ref _2, value); }
-    private string _4; public string ColorM5 { get => _4; set => SetProperty(ref _4, value); }
-    private string _5; public string M5Pri { get => _5; set => SetProperty(ref _5, value); }
-    private string _6; public string ColorH1 { get => _6; set => SetProperty(ref _6, value); }
-    private string _7; public string H1Pri { get => _7; set => SetProperty(ref _7, value); }
-    private string _8; public string ColorD1 { get => _8; set => SetProperty(ref _8, value); }
-    private string _9; public string D1Pri { get => _9; set => SetProperty(ref _9, value); }
-    private string _10; public string M5Point { get => _10; set => SetProperty(ref _10, value); }
-    private string _11; public string H1Point { get => _11; set => SetProperty(ref _11, value); }
-    private string _12; public string D1Point { get => _12; set => SetProperty(ref _12, value); }
-    private string _13; public string BaseCount { get => _13; set => SetProperty(ref _13, value); }
-    private string _14; public string ExchCount { get => _14; set => SetProperty(ref _14, value); }
+    private string _title; public string Title { get => _title; set => SetProperty(ref _title, value); }
+    private string _colorMain; public string ColorMain { get => _colorMain; set => SetProperty(ref _colorMain, value); }
+    private string _colorM5; public string ColorM5 { get => _colorM5; set => SetProperty(ref _colorM5, value); }
+    private string _m5Pri; public string M5Pri { get => _m5Pri; set => SetProperty(ref _m5Pri, value); }
+    private string _colorH1; public string ColorH1 { get => _colorH1; set => SetProperty(ref _colorH1, value); }
+    private string _h1Pri; public string H1Pri { get => _h1Pri; set => SetProperty(ref _h1Pri, value); }
+    private string _colorD1; public string ColorD1 { get => _colorD1; set => SetProperty(ref _colorD1, value); }
+    private string _d1Pri; public string D1Pri { get => _d1Pri; set => SetProperty(ref _d1Pri, value); }
+    private string _m5Point; public string M5Point { get => _m5Point; set => SetProperty(ref _m5Point, value); }
+    private string _h1Point; public string H1Point { get => _h1Point; set => SetProperty(ref _h1Point, value); }
+    private string _d1Point; public string D1Point { get => _d1Point; set => SetProperty(ref _d1Point, value); }
+    private string _baseCount; public string BaseCount { get => _baseCount; set => SetProperty(ref _baseCount, value); }
+    private string _exchCount; public string ExchCount { get => _exchCount; set => SetProperty(ref _exchCount, value); }
 
     public string MarketC;
     public Frame InFrame;

@@ -8,11 +8,11 @@ namespace telrizo.FOMO.Core.UIModels
 {
     public class UICoinReportDetailed : MvxViewModel
     {
-        string _1;
+        string _marketC;
         public string MarketC
         {
-            get => _1;
-            set { SetProperty(ref _1, value, nameof(MarketC)); }
+            get => _marketC;
+            set { SetProperty(ref _marketC, value, nameof(MarketC)); }
         }
         public string BaseC;
         public string Exch;

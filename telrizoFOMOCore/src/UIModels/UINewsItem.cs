@@ -5,25 +5,25 @@ namespace telrizo.FOMO.Core.UIModels
 {
     public class UINewsItem : MvxViewModel
     {
-        string _2;
+        string _source;
         public string Source
         {
-            get => _2;
-            set { SetProperty(ref _2, value, nameof(Source)); }
+            get => _source;
+            set { SetProperty(ref _source, value, nameof(Source)); }
         }
 
-        string _0;
+        string _title;
         public string Title
         {
-            get => _0;
-            set { SetProperty(ref _0, value, nameof(Title)); }
+            get => _title;
+            set { SetProperty(ref _title, value, nameof(Title)); }
         }
 
-        string _1;
+        string _img1;
         public string Img1
         {
-            get => _1;
-            set { SetProperty(ref _1, value, nameof(Img1)); }
+            get => _img1;
+            set { SetProperty(ref _img1, value, nameof(Img1)); }
         }
 
         public bool IsVideo { get; set; }
@@ -50,25 +50,25 @@ namespace telrizo.FOMO.Core.UIModels
 
     public class UINewsOverviewItem : MvxViewModel
     {
-        string _0;
+        string _title;
         public string Title
         {
-            get => _0;
-            set { SetProperty(ref _0, value, nameof(Title)); }
+            get => _title;
+            set { SetProperty(ref _title, value, nameof(Title)); }
         }
 
-        string _1;
+        string _img1;
         public string Img1
         {
-            get => _1;
-            set { SetProperty(ref _1, value, nameof(Img1)); }
+            get => _img1;
+            set { SetProperty(ref _img1, value, nameof(Img1)); }
         }
 
-        string _4;
+        string _title1;
         public string Title1
         {
-            get => _4;
-            set { SetProperty(ref _4, value, nameof(Title1)); }
+            get => _title1;
+            set { SetProperty(ref _title1, value, nameof(Title1)); }
         }
 
         public int PostId;

@@ -11,7 +11,7 @@ namespace telrizo.FOMO.Core.ViewModels
     /// </summary>
     public class CoinMarketCalCateVM : _BaseViewVM<UICoinMarketCalCate>
     {
-        string _0; public string Title { get { return _0; } set { SetProperty(ref _0, value); } }
+        string _title; public string Title { get { return _title; } set { SetProperty(ref _title, value); } }
 
         public Action Loaded;
         public Action<string> OpenLink;

@@ -26,7 +26,7 @@ namespace telrizo.FOMO.Core.ViewModels {
         }
 
 
-        string _1; public string Title { get { return _1; } set { SetProperty(ref _1, value); } }
+        string _title; public string Title { get { return _title; } set { SetProperty(ref _title, value); } }
 
         public override void Prepare(UICoinReportDetailed parameter) {
             Parameter = parameter;

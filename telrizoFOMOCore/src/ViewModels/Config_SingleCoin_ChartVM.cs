@@ -33,8 +33,8 @@ namespace telrizo.FOMO.Core.ViewModels {
         }
 
 
-        string _5 = "..."; public string CurrentBases { get { return _5; } set { SetProperty(ref _5, value); } }
-        string _6 = "..."; public string CurrentExchs { get { return _6; } set { SetProperty(ref _6, value); } }
+        string _currentBases = "..."; public string CurrentBases { get { return _currentBases; } set { SetProperty(ref _currentBases, value); } }
+        string _currentExchs = "..."; public string CurrentExchs { get { return _currentExchs; } set { SetProperty(ref _currentExchs, value); } }
 
         public override void Prepare(Result parameter) {
             CurrentBases = parameter.Base;

@@ -17,11 +17,11 @@ namespace telrizo.FOMO.Core.ViewModels
     /// </summary>
     public class NewsSingleCategoryVM : _BaseViewVM<UINewsOverviewItem>
     {
-        string _0 = null;
+        string _title = null;
         public string Title
         {
-            get { return _0; }
-            set { SetProperty(ref _0, value); }
+            get { return _title; }
+            set { SetProperty(ref _title, value); }
         }
 
         public System.Action Loaded;

@@ -20,48 +20,48 @@ namespace telrizo.FOMO.Core.ViewModels
         /// <summary>
         /// Transparent is the unhighlighted state for every column color.
         /// </summary>
-        private string _1a = "#00000000";
-        public string ColAbc { get => _1a; set { _1a = value; RaisePropertyChanged(() => ColAbc); } }
-        private string _1b = "#00000000";
-        public string ColAt { get => _1b; set { _1b = value; RaisePropertyChanged(() => ColAt); } }
-        private string _8 = "#00000000";
-        public string ColBase { get => _8; set { _8 = value; RaisePropertyChanged(() => ColBase); } }
-        private string _9 = "#00000000";
-        public string ColExch { get => _9; set { _9 = value; RaisePropertyChanged(() => ColExch); } }
-        private string _2 = "#00000000";
-        public string ColM5Pt { get => _2; set { _2 = value; RaisePropertyChanged(() => ColM5Pt); } }
-        private string _3 = "#00000000";
-        public string ColM5Pr { get => _3; set { _3 = value; RaisePropertyChanged(() => ColM5Pr); } }
-        private string _4 = "#00000000";
-        public string ColH1Pt { get => _4; set { _4 = value; RaisePropertyChanged(() => ColH1Pt); } }
-        private string _5 = "#00000000";
-        public string ColH1Pr { get => _5; set { _5 = value; RaisePropertyChanged(() => ColH1Pr); } }
-        private string _6 = "#00000000";
-        public string ColD1Pt { get => _6; set { _6 = value; RaisePropertyChanged(() => ColD1Pt); } }
-        private string _7 = "#00000000";
-        public string ColD1Pr { get => _7; set { _7 = value; RaisePropertyChanged(() => ColD1Pr); } }
-        private string _10a = "ABC";
-        public string ABCHeader { get => _10a; set { _10a = value; RaisePropertyChanged(() => ABCHeader); } }
-        private string _10b = "@";
-        public string AtHeader { get => _10b; set { _10b = value; RaisePropertyChanged(() => AtHeader); } }
-        private string _17 = "Base";
-        public string BaseHeader { get => _17; set { _17 = value; RaisePropertyChanged(() => BaseHeader); } }
-        private string _18 = "Exch";
-        public string ExchHeader { get => _18; set { _18 = value; RaisePropertyChanged(() => ExchHeader); } }
-        private string _11 = "M5Pt";
-        public string M5PtHeader { get => _11; set { _11 = value; RaisePropertyChanged(() => M5PtHeader); } }
-        private string _12 = "M5Pr";
-        public string M5PrHeader { get => _12; set { _12 = value; RaisePropertyChanged(() => M5PrHeader); } }
-        private string _13 = "H1Pt";
-        public string H1PtHeader { get => _13; set { _13 = value; RaisePropertyChanged(() => H1PtHeader); } }
-        private string _14 = "H1Pr";
-        public string H1PrHeader { get => _14; set { _14 = value; RaisePropertyChanged(() => H1PrHeader); } }
-        private string _15 = "D1Pt";
-        public string D1PtHeader { get => _15; set { _15 = value; RaisePropertyChanged(() => D1PtHeader); } }
-        private string _16 = "D1Pr";
-        public string D1PrHeader { get => _16; set { _16 = value; RaisePropertyChanged(() => D1PrHeader); } }
-        private bool _19;
-        public bool IsRefreshing { get => _19; set { _19 = value; RaisePropertyChanged(() => IsRefreshing); } }
+        private string _colAbc = "#00000000";
+        public string ColAbc { get => _colAbc; set { _colAbc = value; RaisePropertyChanged(() => ColAbc); } }
+        private string _colAt = "#00000000";
+        public string ColAt { get => _colAt; set { _colAt = value; RaisePropertyChanged(() => ColAt); } }
+        private string _colBase = "#00000000";
+        public string ColBase { get => _colBase; set { _colBase = value; RaisePropertyChanged(() => ColBase); } }
+        private string _colExch = "#00000000";
+        public string ColExch { get => _colExch; set { _colExch = value; RaisePropertyChanged(() => ColExch); } }
+        private string _colM5Pt = "#00000000";
+        public string ColM5Pt { get => _colM5Pt; set { _colM5Pt = value; RaisePropertyChanged(() => ColM5Pt); } }
+        private string _colM5Pr = "#00000000";
+        public string ColM5Pr { get => _colM5Pr; set { _colM5Pr = value; RaisePropertyChanged(() => ColM5Pr); } }
+        private string _colH1Pt = "#00000000";
+        public string ColH1Pt { get => _colH1Pt; set { _colH1Pt = value; RaisePropertyChanged(() => ColH1Pt); } }
+        private string _colH1Pr = "#00000000";
+        public string ColH1Pr { get => _colH1Pr; set { _colH1Pr = value; RaisePropertyChanged(() => ColH1Pr); } }
+        private string _colD1Pt = "#00000000";
+        public string ColD1Pt { get => _colD1Pt; set { _colD1Pt = value; RaisePropertyChanged(() => ColD1Pt); } }
+        private string _colD1Pr = "#00000000";
+        public string ColD1Pr { get => _colD1Pr; set { _colD1Pr = value; RaisePropertyChanged(() => ColD1Pr); } }
+        private string _abcHeader = "ABC";
+        public string ABCHeader { get => _abcHeader; set { _abcHeader = value; RaisePropertyChanged(() => ABCHeader); } }
+        private string _atHeader = "@";
+        public string AtHeader { get => _atHeader; set { _atHeader = value; RaisePropertyChanged(() => AtHeader); } }
+        private string _baseHeader = "Base";
+        public string BaseHeader { get => _baseHeader; set { _baseHeader = value; RaisePropertyChanged(() => BaseHeader); } }
+        private string _exchHeader = "Exch";
+        public string ExchHeader { get => _exchHeader; set { _exchHeader = value; RaisePropertyChanged(() => ExchHeader); } }
+        private string _m5PtHeader = "M5Pt";
+        public string M5PtHeader { get => _m5PtHeader; set { _m5PtHeader = value; RaisePropertyChanged(() => M5PtHeader); } }
+        private string _m5PrHeader = "M5Pr";
+        public string M5PrHeader { get => _m5PrHeader; set { _m5PrHeader = value; RaisePropertyChanged(() => M5PrHeader); } }
+        private string _h1PtHeader = "H1Pt";
+        public string H1PtHeader { get => _h1PtHeader; set { _h1PtHeader = value; RaisePropertyChanged(() => H1PtHeader); } }
+        private string _h1PrHeader = "H1Pr";
+        public string H1PrHeader { get => _h1PrHeader; set { _h1PrHeader = value; RaisePropertyChanged(() => H1PrHeader); } }
+        private string _d1PtHeader = "D1Pt";
+        public string D1PtHeader { get => _d1PtHeader; set { _d1PtHeader = value; RaisePropertyChanged(() => D1PtHeader); } }
+        private string _d1PrHeader = "D1Pr";
+        public string D1PrHeader { get => _d1PrHeader; set { _d1PrHeader = value; RaisePropertyChanged(() => D1PrHeader); } }
+        private bool _isRefreshing;
+        public bool IsRefreshing { get => _isRefreshing; set { _isRefreshing = value; RaisePropertyChanged(() => IsRefreshing); } }
         public Action<bool> StartRefreshData;
 
         public HomeVM ParentVM => base.ParentVM as HomeVM;
