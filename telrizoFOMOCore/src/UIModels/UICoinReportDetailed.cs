@@ -25,7 +25,7 @@ namespace telrizo.FOMO.Core.UIModels
         public UICoinReportDetailed(string mkC, string basC, string exch,
             float? priM5, float? priH1, float? priD1,
             Monitorable? maxAvgAt,
-            float? v1,
+            float? maxAvgAtPoint,
             HashSet<string> fitBases,
             HashSet<string> fitExchanges)
         {
