@@ -292,7 +292,7 @@ namespace telrizo.FOMO.Core.ViewModels
         {
             // The picker gets the current array plus a 0.6 value and returns the edited array. A
             // null result means it was dismissed, and the Apply step ignores it.
-            var result = await GetNav().Navigate<Editor_ChoicesVM, (double r, RefinerItemData[] v), RefinerItemData[]>((0.6, Signals));
+            var result = await GetNav().Navigate<Editor_ChoicesVM, (double fuzz, RefinerItemData[] offers), RefinerItemData[]>((0.6, Signals));
             ApplySignals(result);
         }
 
@@ -336,7 +336,7 @@ namespace telrizo.FOMO.Core.ViewModels
 
         async void DoPickExchs()
         {
-            var result = await GetNav().Navigate<Editor_ChoicesVM, (double r, RefinerItemData[] v), RefinerItemData[]>((0.6, Exchs));
+            var result = await GetNav().Navigate<Editor_ChoicesVM, (double fuzz, RefinerItemData[] offers), RefinerItemData[]>((0.6, Exchs));
             ApplyExchs(result);
         }
 
@@ -374,7 +374,7 @@ namespace telrizo.FOMO.Core.ViewModels
 
         async void DoPickBases()
         {
-            var result = await GetNav().Navigate<Editor_ChoicesVM, (double r, RefinerItemData[] v), RefinerItemData[]>((0.6, BaseCs));
+            var result = await GetNav().Navigate<Editor_ChoicesVM, (double fuzz, RefinerItemData[] offers), RefinerItemData[]>((0.6, BaseCs));
             ApplyBases(result);
         }
 
@@ -421,7 +421,7 @@ namespace telrizo.FOMO.Core.ViewModels
 
         async void DoPickFrames()
         {
-            var result = await GetNav().Navigate<Editor_ChoicesVM, (double r, RefinerItemData[] v), RefinerItemData[]>((0.6, Frames));
+            var result = await GetNav().Navigate<Editor_ChoicesVM, (double fuzz, RefinerItemData[] offers), RefinerItemData[]>((0.6, Frames));
             ApplyFrames(result);
         }
 
@@ -459,7 +459,7 @@ namespace telrizo.FOMO.Core.ViewModels
 
         async void DoPickMarkets()
         {
-            var result = await GetNav().Navigate<Editor_ChoicesVM, (double r, RefinerItemData[] v), RefinerItemData[]>((0.6, MarkCs));
+            var result = await GetNav().Navigate<Editor_ChoicesVM, (double fuzz, RefinerItemData[] offers), RefinerItemData[]>((0.6, MarkCs));
             ApplyMarkets(result);
         }
 
