@@ -250,8 +250,7 @@ namespace telrizo.FOMO.Core.UIModels
                   : State == States.New ? "#008c43"
                   : "#af0025"; // Old
       var st = stt == null ? "" : $"color: {stt};";
-      var r = $"<span class=\"bot\" style=\"{st} float:right;\">{exch}</span>";
-      return r;
+      return $"<span class=\"bot\" style=\"{st} float:right;\">{exch}</span>";
     }
   }
 }

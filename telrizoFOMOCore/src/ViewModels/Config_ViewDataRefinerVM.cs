@@ -166,10 +166,6 @@ namespace telrizo.FOMO.Core.ViewModels
             // config, all checked, so the screen shows "ALL SIGNALS".
             Signals = ((obj?.Bots?.Length > 0) ? obj.Bots : (await GetSignalConfigs(default)).Select(p => new RefinerItemData(p.Id, p.Name, true)).ToArray());
 
-
-            // The set is captured in a local so the background lambda reads the same object even
-            // if CurrentRefinerObj is replaced while it runs.
-            RefinerSetContentData_SumSignal_v1 dataObj = obj;
             await Task.Run(() =>
             {
                 // Each list loads in its own try block, so one failing source does not stop the
@@ -179,22 +175,22 @@ namespace telrizo.FOMO.Core.ViewModels
                 {
                     // As with bots, an empty stored array is treated as unset and replaced by the
                     // full list from the source.
-                    MarkCs = ((dataObj?.MarkCs?.Length > 0) ? dataObj.MarkCs : GetMarks().Select(p => new RefinerItemData(p)).ToArray());
+                    MarkCs = ((obj?.MarkCs?.Length > 0) ? obj.MarkCs : GetMarks().Select(p => new RefinerItemData(p)).ToArray());
                 }
                 catch { }
                 try
                 {
-                    BaseCs = ((dataObj?.BaseCs?.Length > 0) ? dataObj.BaseCs : GetBases().Select(p => new RefinerItemData(p)).ToArray());
+                    BaseCs = ((obj?.BaseCs?.Length > 0) ? obj.BaseCs : GetBases().Select(p => new RefinerItemData(p)).ToArray());
                 }
                 catch { }
                 try
                 {
-                    Exchs = ((dataObj?.Exchs?.Length > 0) ? dataObj.Exchs : GetExchs().Select(p => new RefinerItemData(p)).ToArray());
+                    Exchs = ((obj?.Exchs?.Length > 0) ? obj.Exchs : GetExchs().Select(p => new RefinerItemData(p)).ToArray());
                 }
                 catch { }
                 try
                 {
-                    Frames = ((dataObj?.Frames?.Length > 0) ? dataObj.Frames : GetFrames().Select(p => new RefinerItemData(p)).ToArray());
+                    Frames = ((obj?.Frames?.Length > 0) ? obj.Frames : GetFrames().Select(p => new RefinerItemData(p)).ToArray());
                 }
                 catch { }
             });
