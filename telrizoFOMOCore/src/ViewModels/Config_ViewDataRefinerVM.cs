@@ -660,7 +660,7 @@ namespace telrizo.FOMO.Core.ViewModels
             if (!BaseDBContext_SQLite<DBCtx>.Process((db) =>
                 {
                     var obj = db.RefinerSets.FirstOrDefault(p => p.ID == ID);
-                    // A soft delete: the row is marked Removed with a version bump instead of
+                    // A soft delete: the row is marked Deleted with a version bump instead of
                     // being deleted.
                     obj.State = PelneVan.Core.BusinessStates.Deleted;
                     obj.Version++;

@@ -16,11 +16,11 @@ namespace telrizo.FOMO.Core.ViewModels
         public static string MarketCoinToDisplay;
 
         // public interface
-        public string CurrentHtmlString; // binded in View for intial load
+        public string CurrentHtmlString; // bound in View for initial load
         public System.Action<string> Loaded; // invoked at the end of loads
         public System.Action OnFiltered;
 
-        #region privare
+        #region private
         /// <summary>
         /// Static, so the chosen exchange and base persist across instances and coins.
         /// </summary>
