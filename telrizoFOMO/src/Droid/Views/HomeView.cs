@@ -83,7 +83,7 @@ namespace telrizo.FOMO.Droid.Views
             botNav.SelectedItemId = cachedId;
         }
 
-        MvxFragment lastFramment;
+        MvxFragment lastFragment;
 
 
         async void LoadFragment(int tabId)
@@ -103,25 +103,25 @@ namespace telrizo.FOMO.Droid.Views
 
             // The previous fragment is removed explicitly before the new one replaces the
             // container.
-            if (lastFramment != null)
-                SupportFragmentManager.BeginTransaction().Remove(lastFramment).Commit();
+            if (lastFragment != null)
+                SupportFragmentManager.BeginTransaction().Remove(lastFragment).Commit();
 
             switch (tabId)
             {
                 case Resource.Id.Summary:
-                    lastFramment = new SubViewSummary().Init(HomeVM);
+                    lastFragment = new SubViewSummary().Init(HomeVM);
                     break;
                 case Resource.Id.Notify:
-                    lastFramment = new SubViewNotifyHtml().Init(HomeVM, SupportFragmentManager);
+                    lastFragment = new SubViewNotifyHtml().Init(HomeVM, SupportFragmentManager);
                     break;
                 case Resource.Id.Hints:
-                    lastFramment = new SubVw_Hints().Init(HomeVM);
+                    lastFragment = new SubVw_Hints().Init(HomeVM);
                     break;
                 case Resource.Id.News:
-                    lastFramment = new SubViewNewsOverview().Init(HomeVM);
+                    lastFragment = new SubViewNewsOverview().Init(HomeVM);
                     break;
                 case Resource.Id.Settings:
-                    lastFramment = new PrefsProfileFragment().Init(HomeVM, SupportFragmentManager);
+                    lastFragment = new PrefsProfileFragment().Init(HomeVM, SupportFragmentManager);
                     // Only the settings tab clears IsLoading here.
                     ViewModel.IsLoading = false;
                     break;
@@ -135,13 +135,13 @@ namespace telrizo.FOMO.Droid.Views
             TitleBar.LayoutParameters = lp;
 
 
-            if (lastFramment == null)
+            if (lastFragment == null)
                 return;
 
 
             SupportFragmentManager
                 .BeginTransaction()
-                .Replace(Resource.Id.fragment_container, lastFramment)
+                .Replace(Resource.Id.fragment_container, lastFragment)
                 .Commit();
         }
 

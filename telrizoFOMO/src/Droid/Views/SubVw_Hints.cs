@@ -38,7 +38,7 @@ namespace telrizo.FOMO.Droid.Views
         /// Zero means no tab is selected yet, so the first Click always goes through.
         /// </summary>
         int lastButtId = 0;
-        MvvmCross.Droid.Support.V4.MvxFragment lastFramment;
+        MvvmCross.Droid.Support.V4.MvxFragment lastFragment;
 
         public SubVw_Hints Init(_IBaseVM parentVM)
         {
@@ -89,9 +89,9 @@ namespace telrizo.FOMO.Droid.Views
             // Set before the awaits, so a repeat tap during loading is ignored.
             lastButtId = buttId;
 
-            if (lastFramment != null)
+            if (lastFragment != null)
             {
-                ChildFragmentManager.BeginTransaction().Remove(lastFramment).Commit();
+                ChildFragmentManager.BeginTransaction().Remove(lastFragment).Commit();
             }
             if (lastButt != null)
             {
@@ -102,17 +102,17 @@ namespace telrizo.FOMO.Droid.Views
             {
                 case Resource.Id.butt_anal:
                     lastButt = butt_anal;
-                    lastFramment = await new SubVw_Hints_Anal().Init(ParentVM);
+                    lastFragment = await new SubVw_Hints_Anal().Init(ParentVM);
                     break;
 
                 case Resource.Id.butt_hints:
                     lastButt = butt_hints;
-                    lastFramment = await new SubVw_Hints_Signals().Init(ParentVM);
+                    lastFragment = await new SubVw_Hints_Signals().Init(ParentVM);
                     break;
 
                 case Resource.Id.butt_vids:
                     lastButt = butt_vids;
-                    lastFramment = await new SubVw_Hints_Videos().Init(ParentVM);
+                    lastFragment = await new SubVw_Hints_Videos().Init(ParentVM);
                     break;
             }
 
@@ -121,12 +121,12 @@ namespace telrizo.FOMO.Droid.Views
             lastButt.SetBackgroundColor(Color.White.ColorWithAlpha(0.5f));
 
             // A null Init result leaves the container empty.
-            if (lastFramment == null) return;
+            if (lastFragment == null) return;
             try
             {
                 // Commit can throw if state has already been saved; the error is passed to doCatch
                 // rather than crashing.
-                ChildFragmentManager.BeginTransaction().Replace(Resource.Id.fra_cont, lastFramment).Commit();
+                ChildFragmentManager.BeginTransaction().Replace(Resource.Id.fra_cont, lastFragment).Commit();
             }
             catch (Exception ex)
             {
