@@ -89,12 +89,12 @@ namespace telrizo.FOMO
         /// <summary>
         /// Applies the device's dp scaling to the given value.
         /// </summary>
-        /// <param name="pixels">Pixels.</param>
+        /// <param name="dp">Dp.</param>
         /// <param name="ctx">Context.</param>
-        public static int PixelsToDp(this int pixels, Context ctx)
+        public static int DpToPixel(this int dp, Context ctx)
         {
             // The value is treated as dp and scaled by display density. At density 2, 10 gives 20.
-            return (int)TypedValue.ApplyDimension(Android.Util.ComplexUnitType.Dip, pixels, ctx.Resources.DisplayMetrics);
+            return (int)TypedValue.ApplyDimension(Android.Util.ComplexUnitType.Dip, dp, ctx.Resources.DisplayMetrics);
         }
 
         public static int DpToPixel(this int dp)

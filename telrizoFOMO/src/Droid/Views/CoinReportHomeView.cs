@@ -113,8 +113,8 @@ namespace telrizo.FOMO.Droid.Views
             var lp = new global::Android.Widget.RelativeLayout.LayoutParams(TitleBar.LayoutParameters);
             // Summary collapses the title bar to 0; every other tab gets 32.
             lp.Height = tabId == Resource.Id.Summary ?
-                Extensions.PixelsToDp(0, this) :
-                Extensions.PixelsToDp(32, this);
+                Extensions.DpToPixel(0, this) :
+                Extensions.DpToPixel(32, this);
             TitleBar.LayoutParameters = lp;
 
             // Tabs with no case here, such as Summary, only resize the title bar.

@@ -130,8 +130,8 @@ namespace telrizo.FOMO.Droid.Views
             var lp = new global::Android.Widget.RelativeLayout.LayoutParams(TitleBar.LayoutParameters);
             // The summary tab hides the title bar at height 0; the others use 32.
             lp.Height = tabId == Resource.Id.Summary ?
-                Extensions.PixelsToDp(0, this) :
-                Extensions.PixelsToDp(32, this);
+                Extensions.DpToPixel(0, this) :
+                Extensions.DpToPixel(32, this);
             TitleBar.LayoutParameters = lp;
 
 
