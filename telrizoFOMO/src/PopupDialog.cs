@@ -30,7 +30,7 @@ namespace telrizo.FOMO
             (
             string title
             , string message
-            , List<(string, Action)> dic = null
+            , List<(string, Action)> buttons = null
             , Action cancel = null
             )
         {
@@ -50,25 +50,25 @@ namespace telrizo.FOMO
                 dialog.SetMessage(message);
                 // A null list gives a single OK button that does nothing, but an empty list gives
                 // a dialog with no buttons at all.
-                if (dic == null)
+                if (buttons == null)
                 {
                     dialog.SetPositiveButton("OK", (s, p) => { });
                 }
                 else
                 {
-                    if (dic.Count > 0)
+                    if (buttons.Count > 0)
                     {
-                        dialog.SetPositiveButton(dic[0].Item1, (senderAlert, args) => { dic[0].Item2?.Invoke(); });
+                        dialog.SetPositiveButton(buttons[0].Item1, (senderAlert, args) => { buttons[0].Item2?.Invoke(); });
                     }
-                    if (dic.Count > 1)
+                    if (buttons.Count > 1)
                     {
 
-                        dialog.SetNegativeButton(dic[1].Item1, (senderAlert, args) => { dic[1].Item2?.Invoke(); });
+                        dialog.SetNegativeButton(buttons[1].Item1, (senderAlert, args) => { buttons[1].Item2?.Invoke(); });
                     }
-                    if (dic.Count > 2)
+                    if (buttons.Count > 2)
                     {
 
-                        dialog.SetNeutralButton(dic[2].Item1, (senderAlert, args) => { dic[2].Item2?.Invoke(); });
+                        dialog.SetNeutralButton(buttons[2].Item1, (senderAlert, args) => { buttons[2].Item2?.Invoke(); });
                     }
                 }
                 Dialog vi = dialog.Create();
