@@ -91,7 +91,7 @@ namespace telrizo.FOMO.Droid.Views
             // OnCreateView.
             VM.OnInserted = () =>
             {
-                AuHelper.PlayPopSound();
+                AudioHelper.PlayPopSound();
 
                 _WebView.LoadDataWithBaseURL("about:blank", VM.CurrentHtmlString, "text/html; charset=UTF-8", null, null);
                 ObjectAnimator.OfInt(_WebView, "scrollY", 400, 0).SetDuration(300).Start();

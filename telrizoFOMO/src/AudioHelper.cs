@@ -1,7 +1,7 @@
 using Android.App;
 using Android.Media;
 
-public class AuHelper
+public class AudioHelper
 {
     /// <summary>
     /// The handler is attached before Prepare so playback starts as soon as the asset is ready.
