@@ -117,7 +117,7 @@ namespace telrizo.FOMO.Droid.Views
 
             _swipeRefresh = frame_parent.FindViewById<SwipeRefreshLayout>(Resource.Id.swipeRefreshLayout);
             // The user must pull 300 dp before a refresh starts.
-            _swipeRefresh.SetDistanceToTriggerSync((int)Extensions.DpToPixel(300));
+            _swipeRefresh.SetDistanceToTriggerSync(Extensions.DpToPixel(300));
 
             _swipeRefresh.Refresh += (s, e) => { VM.Refresh(true); };
 

@@ -175,7 +175,7 @@ namespace telrizo.FOMO.Droid.Views
         public static void CreateDim<TView, TVM>(this TView acti, TVM VM) where TView : Activity, IMvxBindingContextOwner where TVM : _IBaseVM
         {
 
-            var decorView = (acti as Activity).FindViewById<ViewGroup>(Android.Resource.Id.Content);
+            var decorView = acti.FindViewById<ViewGroup>(Android.Resource.Id.Content);
 
             var dim = new RelativeLayout(acti)
             {
@@ -199,7 +199,7 @@ namespace telrizo.FOMO.Droid.Views
 
             progress.Indeterminate = true;
             // Multiply tints the indeterminate drawable with the accent colour.
-            progress.IndeterminateDrawable.SetColorFilter(new Android.Graphics.Color((int)ContextCompat.GetColor(acti, Resource.Color.accent)),
+            progress.IndeterminateDrawable.SetColorFilter(new Android.Graphics.Color(ContextCompat.GetColor(acti, Resource.Color.accent)),
                      Android.Graphics.PorterDuff.Mode.Multiply);
             progress.Progress = 50;
 
