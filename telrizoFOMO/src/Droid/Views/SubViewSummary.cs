@@ -127,8 +127,8 @@ namespace telrizo.FOMO.Droid.Views
             RV.SetBackgroundColor(Android.Graphics.Color.Black);
 
             ((Android.Support.V7.Widget.SimpleItemAnimator)RV.GetItemAnimator()).SupportsChangeAnimations = true;
-            // -1, -1 is MatchParent, so the list fills the refresh layout.
-            _swipeRefresh.AddView(RV, new ViewGroup.LayoutParams(-1, -1));
+            // The list fills the refresh layout.
+            _swipeRefresh.AddView(RV, new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
 
             var l = new Android.Support.V7.Widget.LinearLayoutManager(this.Activity);
 

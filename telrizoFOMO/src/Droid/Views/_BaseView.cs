@@ -182,9 +182,8 @@ namespace telrizo.FOMO.Droid.Views
                 Visibility = ViewStates.Gone,
                 Background = new ColorDrawable(Android.Graphics.Color.White.ColorWithAlpha(0.6f))
             };
-            // -1 means MATCH_PARENT: it is added last to the content view, so it covers the whole
-            // screen and draws on top.
-            decorView.AddView(dim, new ViewGroup.LayoutParams(-1, -1));
+            // It is added last to the content view, so it covers the whole screen and draws on top.
+            decorView.AddView(dim, new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
             dim.SetGravity(Android.Views.GravityFlags.Center);
 
 
@@ -194,8 +193,8 @@ namespace telrizo.FOMO.Droid.Views
 
 
             var progress = new ProgressBar(acti);
-            // -2 means WRAP_CONTENT; gravity on the dim centres the spinner.
-            dim.AddView(progress, new RelativeLayout.LayoutParams(-2, -2));
+            // Gravity on the dim centres the spinner.
+            dim.AddView(progress, new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent));
 
             progress.Indeterminate = true;
             // Multiply tints the indeterminate drawable with the accent colour.
