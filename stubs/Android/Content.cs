@@ -128,7 +128,7 @@ namespace Android.OS
 {
 	public class Bundle : Java.Lang.Object { }
 
-	public enum BuildVersionCodes { O = 26, P = 28 }
+	public enum BuildVersionCodes { M = 23, O = 26, P = 28 }
 
 	public static class Build
 	{

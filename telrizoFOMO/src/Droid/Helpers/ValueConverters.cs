@@ -106,7 +106,7 @@ namespace telrizo.FOMO.Droid.Helpers {
     public class PermHelper {
         public static bool Check(string perm) {
             // Before API 23 permissions are granted at install time, so they always count as held.
-            if((int)Build.VERSION.SdkInt < 23)
+            if(Build.VERSION.SdkInt < BuildVersionCodes.M)
                 return true;
             return Android.App.Application.Context.ApplicationContext.CheckSelfPermission(perm) == Android.Content.PM.Permission.Granted;
         }
