@@ -43,7 +43,7 @@ namespace telrizo.FOMO.Droid.Views
             base.OnCreate(bundle);
             SetContentView(Resource.Layout.Page_Login);
 
-            Auth = new GoogleAuthenticator("YOUR_GOOGLE_CLIENT_ID.apps.googleusercontent.com", "email", "com.example.app:/oauth2redirect", this);
+            Auth = new GoogleAuthenticator(DroidApp.ClientId, DroidApp.Scope, DroidApp.RedirectUrl, this);
 
             LoginVM.ImplementedOAuthLogin = () =>
             {
