@@ -126,7 +126,7 @@ namespace telrizo.FOMO.Core
         {
             DI.Resolve<IToast>().Process(msg);
         }
-        public static void DoVibreate()
+        public static void DoVibrate()
         {
             Vibration.Vibrate(TimeSpan.FromMilliseconds(100));
         }

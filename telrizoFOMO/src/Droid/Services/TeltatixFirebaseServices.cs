@@ -56,7 +56,7 @@ namespace telrizo.FOMO.Droid.Services {
         public override void OnMessageReceived(RemoteMessage message) {
             try {
                 if(LocalStorage.Debug) {
-                    CoreApp.DoVibreate();
+                    CoreApp.DoVibrate();
                     CoreApp.DoToast("MsgReceived: " + message.MessageType);
                 }
 

@@ -209,7 +209,7 @@ namespace telrizo.FOMO.Droid.Views
 
             // A long press hides the overlay and vibrates. This is a manual escape if loading
             // hangs, and it does not change IsLoading.
-            dim.LongClick += (s, a) => { Core.CoreApp.DoInUIThread(() => { dim.Visibility = ViewStates.Gone; Core.CoreApp.DoVibreate(); }); };
+            dim.LongClick += (s, a) => { Core.CoreApp.DoInUIThread(() => { dim.Visibility = ViewStates.Gone; Core.CoreApp.DoVibrate(); }); };
         }
     }
 }
