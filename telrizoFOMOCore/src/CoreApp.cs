@@ -92,9 +92,9 @@ namespace telrizo.FOMO.Core
         {
         }
 
-        public static void DoPopupDialog(string title, string message, List<(string, Action)> dic = null, Action cancel = null)
+        public static void DoPopupDialog(string title, string message, List<(string, Action)> buttons = null, Action cancel = null)
         {
-            DI.Resolve<IPopupDialog>().Process(title, message, dic, cancel);
+            DI.Resolve<IPopupDialog>().Process(title, message, buttons, cancel);
         }
        
          /// <summary>

@@ -27,7 +27,7 @@ namespace telrizo.FOMO
 	/// <summary>
 	/// Buttons are label and action pairs in list order. Both the list and cancel are optional.
 	/// </summary>
-	public interface IPopupDialog : IInjectable { void Process(string title, string message, List<(string, Action)> dic = null, Action cancel = null); }
+	public interface IPopupDialog : IInjectable { void Process(string title, string message, List<(string, Action)> buttons = null, Action cancel = null); }
 	/// <summary>
 	/// Runs the action on the UI thread, for work started from background tasks.
 	/// </summary>
