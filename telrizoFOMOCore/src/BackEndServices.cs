@@ -65,10 +65,10 @@ namespace telrizo.FOMO.Core
             {
                 using (HttpClient client = new HttpClient())
                 {
-                    HttpResponseMessage frameRespone = client.GetAsync(ConfigRepo.BACKEND_HTTP_ENDPOINT + "/misc/get_frames").Result;
-                    if (frameRespone.IsSuccessStatusCode)
+                    HttpResponseMessage frameResponse = client.GetAsync(ConfigRepo.BACKEND_HTTP_ENDPOINT + "/misc/get_frames").Result;
+                    if (frameResponse.IsSuccessStatusCode)
                     {
-                        var FramesJson = frameRespone.Content.ReadAsStringAsync().Result;
+                        var FramesJson = frameResponse.Content.ReadAsStringAsync().Result;
                         RS = JsonConvert.DeserializeObject<HashSet<string>>(FramesJson);
                         MsgPackCacher.TryStore("frames", RS);
                     }
@@ -250,10 +250,10 @@ namespace telrizo.FOMO.Core
             {
                 var get = ConfigRepo.BACKEND_HTTP_ENDPOINT + "/misc/get_exchange_links";
                 CoreApp.DebugNotify("http", get);
-                var getSignals = client.GetAsync(get).Result;
-                if (getSignals.IsSuccessStatusCode)
+                var result = client.GetAsync(get).Result;
+                if (result.IsSuccessStatusCode)
                 {
-                    var res = getSignals.Content.ReadAsStringAsync().Result;
+                    var res = result.Content.ReadAsStringAsync().Result;
                     // The time is stamped only on success, so a failed request is retried on the
                     // next call.
                     LastGetExchangeLinksTime = DateTime.Now;
@@ -552,7 +552,7 @@ namespace telrizo.FOMO.Core
             return RS;
         }
 
-        public static List<UICoinReportDetailed> ReportCoins(bool firstPull, bool needCHeckBots,
+        public static List<UICoinReportDetailed> ReportCoins(bool firstPull, bool needCheckBots,
             HashSet<long> selectedBots,
             HashSet<string> baseCs,
             HashSet<string> exchs)
@@ -697,10 +697,10 @@ namespace telrizo.FOMO.Core
             {
                 var get = ConfigRepo.BACKEND_HTTP_ENDPOINT + "/misc/get_coin_market_cal";
                 CoreApp.DebugNotify("http", get);
-                var getSignals = client.GetAsync(get).Result;
-                if (getSignals.IsSuccessStatusCode)
+                var result = client.GetAsync(get).Result;
+                if (result.IsSuccessStatusCode)
                 {
-                    var res = getSignals.Content.ReadAsStringAsync().Result;
+                    var res = result.Content.ReadAsStringAsync().Result;
                     LastGetCoinMarketCalDTOTime = DateTime.Now;
                     LastGotCoinMarketCalDTO = JsonConvert.DeserializeObject<CoinMarketCalDTO>(res);
                     return LastGotCoinMarketCalDTO;

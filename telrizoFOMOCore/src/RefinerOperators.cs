@@ -143,9 +143,9 @@ namespace telrizo.FOMO.Core
                 try
                 {
                     CoreApp.DebugToast("SyncRefiners");
-                    var kq = await BackEndServices.SyncRefiners(db.RefinerSets.Select(p => p.ToDTO()).ToArray());
+                    var synced = await BackEndServices.SyncRefiners(db.RefinerSets.Select(p => p.ToDTO()).ToArray());
 
-                    foreach (var got in kq)
+                    foreach (var got in synced)
                     {
                         var old = db.RefinerSets.FirstOrDefault(p => p.ID == got.Id);
                         if (old == null)
