@@ -313,7 +313,7 @@ namespace telrizo.FOMO.Core
             userId = userId ?? LocalStorage.StoredUserID;
             if (userId <= 0)
             {
-                userId = -99;
+                userId = CoreApp.PUBLIC_USERID;
             }
             using (HttpClient client = new HttpClient())
             {
@@ -443,7 +443,7 @@ namespace telrizo.FOMO.Core
             var userId = debug ? 5579156239617297L : LocalStorage.StoredUserID;
             if (userId == 0)
             {
-                userId = -99;
+                userId = CoreApp.PUBLIC_USERID;
             }
             FrameReportData[] newReportData = new FrameReportData[] { };
             FrameReportDataTrimmed[] newReportDataTrimmed = new FrameReportDataTrimmed[] { };
@@ -645,7 +645,7 @@ namespace telrizo.FOMO.Core
             // A missing, zero or negative userId is sent as -99.
             if (userId == null || userId <= 0)
             {
-                userId = -99;
+                userId = CoreApp.PUBLIC_USERID;
             }
 
 
