@@ -387,7 +387,7 @@ namespace telrizo.FOMO.Core
                 {
                     if (htmls[i].dataType == v.Item2.dataType)
                     {
-                        var dt = CompareReportHtml(v.Item2, htmls[i]);
+                        CompareReportHtml(v.Item2, htmls[i]);
                         break;
                     }
                 }
@@ -409,8 +409,7 @@ namespace telrizo.FOMO.Core
             }
             // Summary string of the form "time : time : newCount : lostCount". The States set
             // above are the lasting effect of the comparison.
-            var RS = $"{neww.reportTime} : {last.reportTime} : {nks?.Length ?? -1} : {olks?.Length ?? -1}";
-            return RS;
+            return $"{neww.reportTime} : {last.reportTime} : {nks?.Length ?? -1} : {olks?.Length ?? -1}";
         }
 
 
@@ -484,7 +483,7 @@ namespace telrizo.FOMO.Core
 
                     // Advanced only after a successful response, so a failed request is retried
                     // from the same date.
-                    LocalStorage.LastestBotReportTime = date = DateTime.UtcNow;
+                    LocalStorage.LastestBotReportTime = DateTime.UtcNow;
                 }
                 else
                 {

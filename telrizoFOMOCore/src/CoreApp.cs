@@ -105,7 +105,6 @@ namespace telrizo.FOMO.Core
         {
             if (!LocalStorage.Debug)
                 return;
-            StackTrace st = new StackTrace();
             DoToast((ex?.GetType()?.Name ?? "?") + "\n" + ex.ToString());
             LocalNotify(ex?.GetType()?.Name, ex.ToString(), purpose: LocalNotifyingPurpose.Debug);
         }

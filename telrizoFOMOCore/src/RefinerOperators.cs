@@ -47,7 +47,6 @@ namespace telrizo.FOMO.Core
         /// </summary>
         public static async Task<List<RefinerSetData>> GetRefinerSets()
         {
-            var d = new List<RefinerSetData>();
             if (_cache == null)
                 BaseDBContext_SQLite<DBCtx>.Process(db=> 
                 {

@@ -49,7 +49,7 @@ namespace telrizo.FOMO.Core {
             foreach (var market in i.GetMarketReportContent()) {
                 string s;
                 var raw = market.PairName;
-                try { var rep = raw.Replace("/", " / "); s = rep; } catch { s = raw; }
+                try { s = raw.Replace("/", " / "); } catch { s = raw; }
                 mainContent += $"\n{s}";
                 foreach (var sig in market.SignalReports) {
                     mainContent += $"\n    {sig.SignalConfigName} ({String.Join("; ", sig.Exchanges)})";

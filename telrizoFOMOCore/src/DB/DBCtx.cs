@@ -109,8 +109,7 @@ namespace telrizo.FOMO.Core.DB
 		{
 			try
 			{
-				var d = JsonConvert.DeserializeObject< telrizo.FOMO.DTO.MarketReportData[] >(MarketReportContent);
-				return d;
+				return JsonConvert.DeserializeObject< telrizo.FOMO.DTO.MarketReportData[] >(MarketReportContent);
 			}
 			catch (Exception exp)
 			{
@@ -162,7 +161,7 @@ namespace telrizo.FOMO.Core.DB
         /// </summary>
         public telrizo.FOMO.DTO.FrameReportData ToDTO()
         {
-            telrizo.FOMO.DTO.FrameReportData frd = new telrizo.FOMO.DTO.FrameReportData()
+            return new telrizo.FOMO.DTO.FrameReportData()
             {
                 ID = base.ID,
                 UserID = this.UserID,
@@ -171,8 +170,6 @@ namespace telrizo.FOMO.Core.DB
                 DataType = (IBot.Data.DataType)this.DataType,
 				MarketReports = this.GetMarketReportContent()
 			};
-
-            return frd;
         }
 
 		public override string ToString()
@@ -428,7 +425,6 @@ namespace telrizo.FOMO.Core.DB
 			Purposes = (int)purposes;
 			Name = name;
 			ContentDataName = contentDataName;
-			Version = Version;
 			ContentData = Newtonsoft.Json.JsonConvert.SerializeObject(contentData);
 		}
 
@@ -469,11 +465,10 @@ namespace telrizo.FOMO.Core.DB
 
 		public telrizo.FOMO.DTO.SignalConfigData ToDTO()
 		{
-			var d= new telrizo.FOMO.DTO.SignalConfigData()
+			return new telrizo.FOMO.DTO.SignalConfigData()
 			{
 				Id=ID, Name=Name, NotificationWith=NotificationWith, Base=Base, Market=Market, Condition=Condition,
 			};
-			return d;
 		}
 
 
@@ -597,7 +592,7 @@ namespace telrizo.FOMO.Core.DB
 		/// </summary>
 		public static DBYTVideo FromDTO(telrizo.FOMO.Core.DTO.YTVideoData da)
 		{
-			DBYTVideo d = new DBYTVideo()
+			return new DBYTVideo()
 			{
 				Id=da.Id,
 				Author=da.Author,
@@ -616,7 +611,6 @@ namespace telrizo.FOMO.Core.DB
 				DislikeCount=da.DislikeCount,
 				AverageRating=da.AverageRating,
 			};
-			return d;
 		}
 	}
 }

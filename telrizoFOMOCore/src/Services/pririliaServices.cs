@@ -32,8 +32,7 @@ namespace telrizo.FOMO.Core.Services
                 {
                     string endpoint = ConfigRepo.BACKEND_HTTP_ENDPOINT + @"/content/videos";
                     endpoint += $"?fromTime=" + JsonConvert.SerializeObject(fromThisDate);
-                    HttpResponseMessage response = null;
-                    response = httpClient.GetAsync(endpoint).Result;
+                    HttpResponseMessage response = httpClient.GetAsync(endpoint).Result;
                     CoreApp.DebugNotify("http", endpoint);
                     if (response.IsSuccessStatusCode)
                     {
@@ -91,8 +90,7 @@ namespace telrizo.FOMO.Core.Services
                 {
                     string endpoint = ConfigRepo.BACKEND_HTTP_ENDPOINT + @"/content/news";
                     endpoint += $"?fromThisPostId={fromThisPostId}";
-                    HttpResponseMessage response = null;
-                    response = httpClient.GetAsync(endpoint).Result;
+                    HttpResponseMessage response = httpClient.GetAsync(endpoint).Result;
                     CoreApp.DebugNotify("http", endpoint);
                     if (response.IsSuccessStatusCode)
                     {
