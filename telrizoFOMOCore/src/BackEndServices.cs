@@ -396,9 +396,9 @@ namespace telrizo.FOMO.Core
         static string CompareReportHtml(FrameReportHtml neww, FrameReportHtml last)
         {
             var newKeys = new HashSet<string>(neww.DIC.Keys);
-            var last2Keys = new HashSet<string>(last.DIC.Keys);
-            var nks = newKeys.Except(last2Keys).ToArray();
-            var olks = last2Keys.Except(newKeys).ToArray();
+            var lastKeys = new HashSet<string>(last.DIC.Keys);
+            var nks = newKeys.Except(lastKeys).ToArray();
+            var olks = lastKeys.Except(newKeys).ToArray();
             foreach (var nk in nks)
             {
                 neww.DIC[nk].State = States.New;
