@@ -30,7 +30,7 @@ namespace telrizo.FOMO.Droid.Views
     /// RefinerItemData array.
     /// </summary>
     [Activity(Theme = "@style/Theme.UserDialog.Light")]
-    public class Editor_ChoicesView : BaseView<Editor_ChoicesVM, (double lineHeight, RefinerItemData[] dataItems), RefinerItemData[]>
+    public class Editor_ChoicesView : BaseView<Editor_ChoicesVM, (double fuzz, RefinerItemData[] offers), RefinerItemData[]>
     {
         protected override void OnViewModelSet()
         {
