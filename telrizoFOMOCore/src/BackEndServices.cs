@@ -76,7 +76,7 @@ namespace telrizo.FOMO.Core
                     {
                         // On an HTTP failure the last cached frames are used, or an empty set if
                         // there are none. Exceptions skip this branch and leave _frames unchanged.
-                        if (!MsgPackCacher.TryRetrive<HashSet<string>>("frames", out RS))
+                        if (!MsgPackCacher.TryRetrieve<HashSet<string>>("frames", out RS))
                         {
                             RS = new HashSet<string>();
                         }
@@ -629,7 +629,7 @@ namespace telrizo.FOMO.Core
                 var stored = default(SumReportData);
                 // The first pull prefers the cached summary, but only when it holds data.
                 // Otherwise it falls through to the network.
-                if (MsgPackCacher.TryRetrive("SumReportData", out stored) && stored != null)
+                if (MsgPackCacher.TryRetrieve("SumReportData", out stored) && stored != null)
                 {
                     if (stored.Summary?.Data?.Count > 0)
                     {

@@ -72,7 +72,7 @@ namespace telrizo.FOMO.Core
                     }
                     else
                     {
-                        MsgPackCacher.TryRetrive("exchange_datas", out datas);
+                        MsgPackCacher.TryRetrieve("exchange_datas", out datas);
                         if (datas == null) datas = new ExchangeData[0];
                     }
 

@@ -38,7 +38,7 @@ namespace telrizo.FOMO.Core
                 key = key.Shuffle(420);
                 lock (locker)
                 {
-                    // Serialized by runtime type, while TryRetrive reads by T; a value stored as
+                    // Serialized by runtime type, while TryRetrieve reads by T; a value stored as
                     // one type must be read back as the same type.
                     var sz = MessagePackSerializer.Get(data.GetType());
                     var ms = new MemoryStream();
@@ -60,7 +60,7 @@ namespace telrizo.FOMO.Core
             }
         }
 
-        public static bool TryRetrive<T>(string key, out T data)
+        public static bool TryRetrieve<T>(string key, out T data)
         {
             data = default;
             try
@@ -114,7 +114,7 @@ namespace telrizo.FOMO.Core
         public T Get<T>(string key, T dflt = default)
         {
             var rs = dflt;
-            if (TryRetrive<T>(key, out rs))
+            if (TryRetrieve<T>(key, out rs))
                 return rs;
             return dflt;
         }

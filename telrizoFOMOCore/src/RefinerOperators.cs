@@ -29,7 +29,7 @@ namespace telrizo.FOMO.Core
                 if (!_lg.HasValue)
                 {
                     var dt = default(DateTime);
-                    MsgPackCacher.TryRetrive<DateTime>("RefinersLastGet", out dt);
+                    MsgPackCacher.TryRetrieve<DateTime>("RefinersLastGet", out dt);
                     _lg = dt;
                 }
                 return _lg.Value; }

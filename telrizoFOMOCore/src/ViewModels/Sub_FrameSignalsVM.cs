@@ -77,7 +77,7 @@ namespace telrizo.FOMO.Core.ViewModels
 
             // The cached HTML is shown first, so the view has content before the network request
             // finishes.
-            MsgPackCacher.TryRetrive("Sub_FrameSignalsVM.CurrentHtmlString", out this.CurrentHtmlString);
+            MsgPackCacher.TryRetrieve("Sub_FrameSignalsVM.CurrentHtmlString", out this.CurrentHtmlString);
             if (!string.IsNullOrEmpty(this.CurrentHtmlString))
             {
                 CoreApp.DoInUIThread(() =>
