@@ -13,8 +13,8 @@ namespace telrizo.FOMO.Core {
     public class UIFilterSetNotificationItem : MvxViewModel {
         String SetNotiId;
         public string OrgSetName;
-        float _2;
-        public float Visible { get { return _2; } set { SetProperty(ref _2, value); } }
+        float _visible;
+        public float Visible { get { return _visible; } set { SetProperty(ref _visible, value); } }
         string _sn;
         public string SetName { get { return _sn; } set { SetProperty(ref _sn, value); } }
         string _tm;
