@@ -1,6 +1,5 @@
 using Android.Renderscripts;
 
-
 using Android.Animation;
 using Android.Content;
 using Android.Graphics.Drawables;
@@ -21,9 +20,6 @@ using Newtonsoft.Json;
 using ModernHttpClient;
 using Xamarin.Essentials;
 
-
-using Android.Content;
-
 using MvvmCross;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Commands;
@@ -31,13 +27,8 @@ using MvvmCross.Commands;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.ViewModels;
 
-using Android.Content;
-
-using Android.OS;
-
 using Android.Support.V4.App;
 
-using Android.Widget;
 using PelneVan.Core;
 using MvvmCross.Droid.Support.V4;
 using MvvmCross.Droid.Support.V7.RecyclerView;

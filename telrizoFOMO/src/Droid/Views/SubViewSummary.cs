@@ -13,7 +13,6 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using telrizo.FOMO.Core;
 using telrizo.FOMO.Core.DTO;
 using telrizo.FOMO.Core.Services;
 using telrizo.FOMO.Core.UIModels;
@@ -23,11 +22,6 @@ using Newtonsoft.Json;
 using ModernHttpClient;
 using Xamarin.Essentials;
 
-using System;
-using Android.App;
-
-using Android.Content;
-
 using MvvmCross;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Commands;
@@ -35,13 +29,8 @@ using MvvmCross.Commands;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.ViewModels;
 
-using Android.Content;
-
-using Android.OS;
-
 using Android.Support.V4.App;
 
-using Android.Widget;
 using Android.Support.V4.Widget;
 using MvvmCross.Droid.Support.V4;
 using MvvmCross.Droid.Support.V7.RecyclerView;

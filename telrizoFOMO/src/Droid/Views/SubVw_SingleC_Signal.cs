@@ -18,9 +18,7 @@ using Newtonsoft.Json;
 using ModernHttpClient;
 using Xamarin.Essentials;
 
-using Android.Content;
 using Android.Support.V4.App;
-using Android.Widget;
 using MvvmCross;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
